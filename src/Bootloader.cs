@@ -1,7 +1,7 @@
 using RenraZo.Usb;
 using PelroLia.Devices;
 using PelroLia.Interfaces;
-using PelroLia.LocaleBase;
+using static PelroLia.LocaleBase;
 
 namespace PelroLia
 {

@@ -9,10 +9,6 @@ namespace PelroLia
 	using System.Runtime.InteropServices;
 	using System.Collections.Generic;
 	using System.Linq;
-	using NorraLix;
-	using TorteTix;
-	using DralaNex;
-	using DralaNex.Mervis;
 	using System.IO;
 	using RenraZo.Usb;
 	using PelroLia.Devices;
@@ -125,7 +121,7 @@ namespace PelroLia
 			
 			// StaticStatus is initialised before InitializeComponent and before any view model is
 			// created, so anything that reports status during construction already has a target.
-			StaticStatus.Init(_status, _operation, _buttonsEnabled);
+			Common.StaticStatus.Init(_status, _operation, _buttonsEnabled);
 			
 			InitializeComponent();
 

@@ -34,7 +34,7 @@ namespace PelroLia
         /// {0} is not used here, but string.Format still needs three arguments because {2} appears.
         /// Pass the same arguments as UpdateAvailableQuestionFormat.
         /// </summary>
-        public string UpdateAvailableLocalQuestionFormat = "Доступна новая прошивка {1} {2}.\r\n\r\nВы желаете использовать новую версию и записать ее в устройство?";
+        public string UpdateAvailableLocalQuestionFormat = "Доступна новая прошивка {0} {1}.\r\n\r\nВы желаете использовать новую версию и записать ее в устройство?";
         public string UpdateNotAvailiable = "Загрузка прошивки для данного прибора недоступна.";
         public string UpdateNotNeeded = "Актуальная версия прошивки была загружена ранее";
         public string UpdateServiceMustSetFileName = "Служба обновления должна задать имя файла";

@@ -1,6 +1,6 @@
 using System;
 using PelroLia.Interfaces;
-using LocaleBase;
+using static PelroLia.LocaleBase;
 
 namespace PelroLia.Devices
 {

@@ -1,6 +1,5 @@
 using System.Linq;
 using PelroLia.Interfaces;
-using TorteTix.Forms.Helpers;
 using System;
 
 namespace PelroLia.Devices

@@ -7,7 +7,7 @@ namespace PelroLia.Devices
 		public Enks3MV4()
 		{
 			GroupName = LocaleBase.Locale.Devices.Enks3Group;
-			Name = LocaleBase.Locale.Devices.Enks3MV4;
+			Name = LocaleBase.Locale.Devices.Enks3MV4_2;
 			Interfaces = BootInterfaceType.Com | BootInterfaceType.Eth;
 			ID = 0x32F4E33C;
 			// Largest image size among these modules.

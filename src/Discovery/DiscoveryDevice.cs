@@ -1,7 +1,7 @@
 using RenraZo.Usb;
 using PelroLia.Devices;
 using PelroLia.Interfaces;
-using LocaleBase;
+using static PelroLia.LocaleBase;
 using System;
 using System.Diagnostics;
 using System.Linq;

@@ -36,7 +36,7 @@ namespace PelroLia.Discovery
             
             _bindingSource = new BindingSource { DataSource = _null };
             _firmwaresSource = new BindingSource { DataSource = _null.Firmwares };
-            _enabledSource = new BindingSource { DataSource = StaticStatus.FirmwareEnabled };
+            _enabledSource = new BindingSource { DataSource = Common.StaticStatus.FirmwareEnabled };
 
             firmwareLabel.AddBinding(_firmwaresSource.CreateTextBinding("DisplayName", false));
             serialNumberLabel.AddBinding(_bindingSource.CreateTextBinding("SerialNumbers", false));

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using PelroLia.Forms;
-using PelroLia.LocaleBase;
+using static PelroLia.LocaleBase;
 using PelroLia.ViewModels;
 
 namespace PelroLia.Discovery

@@ -1,4 +1,3 @@
-using EsApplication;
 using System;
 using System.Collections;
 using System.ComponentModel;

@@ -1,8 +1,6 @@
 using PelroLia.Devices;
 using PelroLia.Devices.Base;
 using PelroLia.Interfaces;
-using PelroLia.Usb;
-using LocaleXml;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -93,6 +93,20 @@ namespace PelroLia.Discovery
             Devices.ResetBindings();
         }
 
+        /// <summary>
+        /// An adapter node has no settings to apply.
+        /// </summary>
+        public override void Apply(DiscoveryManager manager)
+        {
+        }
+
+        /// <summary>
+        /// An adapter node has no address to ping.
+        /// </summary>
+        public override void Ping(DiscoveryManager manager)
+        {
+        }
+
         #endregion
     }
 }

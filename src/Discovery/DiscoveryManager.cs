@@ -1,7 +1,7 @@
 using RenraZo.Usb;
 using PelroLia.Devices;
 using PelroLia.Interfaces;
-using LocaleBase;
+using static PelroLia.LocaleBase;
 using System.Collections.Generic;
 using System.Linq;
 using System;

@@ -8,7 +8,6 @@ namespace PelroLia.Discovery
     using System.Linq;
     using System.Windows.Forms;
     using System.Windows.Forms.VisualStyles;
-    using PelroLia.ApplicationSettings;
     using PelroLia.Devices;
     using PelroLia.Forms;
 

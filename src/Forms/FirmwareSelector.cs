@@ -72,7 +72,7 @@ public class FirmwareSelector : UserControl
     public FirmwareSelector()
     {
         InitializeComponent();
-        openFirmwareButton!.Image = Resources.folder_open.GetImage(Resources.folder_open_large);
+        openFirmwareButton!.Image = Dpi.GetImage(Resources.folder_open, Resources.folder_open_large);
         firmwareComboBox!.DataSource = _firmwares;
         firmwareComboBox.SelectedIndexChanged += UpdateSelectedFirmware;
         SetLocale();

@@ -60,7 +60,7 @@ namespace PelroLia.Forms
             InitializeComponent();
             // In the designer the default image from InitializeComponent is kept.
             if (!DesignMode)
-                updateListButton.Image = Resources.sync_alt.GetImage(Resources.sync_alt_large);
+                updateListButton.Image = Dpi.GetImage(Resources.sync_alt, Resources.sync_alt_large);
             // Clicking before SetSelector does nothing, because _selector is still null.
             updateListButton.Click += (s, e) => _selector?.Update();
             itemsComboBox.KeyDown += (s, e) => OnKeyDown(e);
@@ -78,7 +78,7 @@ namespace PelroLia.Forms
             _selector = selector;
             displayNameLabel.Text = _selector.DisplayName;
             updateListButton.AddBinding(new Binding(nameof(updateListButton.Enabled), _selector, nameof(_selector.CanUpdate)));
-            if (selector is not ViewModelBase viewModelSelector)
+            if (selector is not ListSelectorViewModelBase viewModelSelector)
                 return;
             // DataSource is bound before SelectedIndex so the index refers to the bound items.
             itemsComboBox!.AddBinding(viewModelSelector.CreateBinding(nameof(itemsComboBox.DataSource), nameof(viewModelSelector.Items)));

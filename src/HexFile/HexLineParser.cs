@@ -1,4 +1,4 @@
-using LocaleBase;
+using static PelroLia.LocaleBase;
 
 namespace PelroLia.HexFile
 {

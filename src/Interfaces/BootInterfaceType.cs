@@ -8,6 +8,8 @@ namespace PelroLia.Interfaces
     [Flags]
     public enum BootInterfaceType
     {
+        /// <summary>Интерфейс не выбран</summary>
+        None = 0x00,
         /// <summary>COM-интерфейс</summary>
         Com = 0x01,
         /// <summary>Ethernet-интерфейс</summary>

@@ -5,7 +5,7 @@ using System.IO.Ports;
 using System.Runtime.InteropServices;
 using System.Threading;
 
-using LocaleBase;
+using static PelroLia.LocaleBase;
 
 namespace PelroLia.Interfaces
 {

@@ -293,7 +293,7 @@ namespace PelroLia.ViewModels
                 IsEnabled = false;
                 _status.SetMessage(string.Format(LocaleBase.Locale.Update.Downloading, GetFirmwareServerName()), true);
                 _operation.Start();
-                BootloaderStatus.UpdateStatus(set: BootloaderStatusType.Wait | BootloaderStatusType.ProgressVisible);
+                BootloaderStatus.UpdateStatus(add: BootloaderStatusType.Wait | BootloaderStatusType.ProgressVisible);
                 var th = new Thread(TryDownloadFirmware);
                 th.Start();
                 return;
@@ -313,7 +313,7 @@ namespace PelroLia.ViewModels
             {
                 // Runs even on exceptions, so the wait and progress status are always cleared.
                 _operation.Cancel();
-                BootloaderStatus.UpdateStatus(clear: BootloaderStatusType.Wait | BootloaderStatusType.ProgressVisible);
+                BootloaderStatus.UpdateStatus(remove: BootloaderStatusType.Wait | BootloaderStatusType.ProgressVisible);
                 IsEnabled = _oldEnabled;
             }
         }

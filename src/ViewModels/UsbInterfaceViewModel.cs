@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using PelroLia.Devices;
 using PelroLia.Interfaces;
-using PelroLia.LocaleBase;
+using static PelroLia.LocaleBase;
 using RenraZo.Usb;
 
 namespace PelroLia.ViewModels

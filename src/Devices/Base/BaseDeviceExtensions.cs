@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using PelroLia.Devices.Firmwares;
 using PelroLia.Interfaces;
-using LocaleBase;
+using static PelroLia.LocaleBase;
 
 namespace PelroLia.Devices.Base
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
-using LocaleBase;
+using static PelroLia.LocaleBase;
 
 namespace PelroLia.Devices.Firmwares
 {

@@ -1,6 +1,6 @@
 using PelroLia.Devices.Base;
 using PelroLia.HexFile;
-using LocaleBase;
+using static PelroLia.LocaleBase;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -55,7 +55,7 @@ namespace PelroLia.Devices.Firmwares
             CheckFile(path);
 
             kBytes.Memset(false, kBytes.Length);
-            memory.Memset(0xFF, 1024 * HexSize);
+            memory.Memset<byte>(0xFF, 1024 * HexSize);
 
             var parser = new HexConverter();
             var lines = parser.GetHexLines(File.ReadAllLines(path));

@@ -6,7 +6,7 @@ using System.IO;
 using PelroLia.Devices.Base;
 using System.Text.RegularExpressions;
 using PelroLia.Common;
-using LocaleBase;
+using static PelroLia.LocaleBase;
 
 namespace PelroLia.Devices.Firmwares
 {
@@ -165,7 +165,7 @@ namespace PelroLia.Devices.Firmwares
             CheckFile(path);
 
             kBytes.Memset(false, kBytes.Length);
-            memory.Memset(0xFF, 1024 * HexSize);
+            memory.Memset<byte>(0xFF, 1024 * HexSize);
 
             string strCRC = "";
 

@@ -1,5 +1,5 @@
 using System;
-using PelroLia.LocaleBase;
+using static PelroLia.LocaleBase;
 
 namespace RenraZo.Usb
 {

@@ -1,0 +1,13 @@
+#!/usr/bin/env bash
+# Builds the program and the tests, then runs every test under Mono and Xvfb.
+# Settings and logs go to a throw-away home folder, so the user's own settings stay untouched.
+set -euo pipefail
+root=$(cd "$(dirname "$0")/.." && pwd)
+cd "$root"
+dotnet build tests/PelroLia.Tests -c Release -nologo -v q -clp:ErrorsOnly
+packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
+home=$(mktemp -d)
+trap 'rm -rf "$home"' EXIT
+HOME="$home" XDG_CONFIG_HOME="$home/.config" xvfb-run -a \
+  mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
+  tests/PelroLia.Tests/bin/Release/net48/PelroLia.Tests.dll "$@"
