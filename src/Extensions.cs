@@ -29,5 +29,21 @@ namespace PelroLia
         {
             return src.Skip(offset).Take(count).ToArray();
         }
+
+        /// <summary>
+        /// Writes a bootloader frame: b0 b1, the length of what follows offset 3 (LE), the
+        /// command and the data. Returns the size of the frame.
+        /// </summary>
+        public static int FillTxBytes(this byte[] buf, byte b0, byte b1, byte cmd, byte[] data = null)
+        {
+            data = data ?? new byte[0];
+            buf[0] = b0;
+            buf[1] = b1;
+            buf[2] = (byte)(data.Length + 1);
+            buf[3] = (byte)((data.Length + 1) >> 8);
+            buf[4] = cmd;
+            data.CopyTo(buf, 5);
+            return 5 + data.Length;
+        }
     }
 }

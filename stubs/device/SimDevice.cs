@@ -40,6 +40,10 @@ namespace DeviceStandIn
         /// <summary>Last ES token handed out; SetIP secure and Reset are signed over it.</summary>
         public byte[] Token;
         public string Folder;
+        /// <summary>Links over which a CONNECT was accepted since the last RESET.</summary>
+        public readonly HashSet<string> Connected = new HashSet<string>();
+        /// <summary>Run after RESET, by the link that has to show the restart (USB).</summary>
+        public Action OnReset;
         public readonly object Sync = new object();
 
         IPAddress _defaultIp, _defaultMask, _defaultGateway;
