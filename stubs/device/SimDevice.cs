@@ -34,6 +34,10 @@ namespace DeviceStandIn
         public int ReadPad = 8;
         public bool Secure;
         public int ComAddress;
+        /// <summary>n of the COMn port of a COM device.</summary>
+        public int ComPort;
+        /// <summary>Answers nothing on COM, like a unit without power on a live port.</summary>
+        public bool Mute;
         public byte[] Key;
         /// <summary>In the bootloader: boot frames over UDP are answered only then.</summary>
         public bool Bootloader;
@@ -47,7 +51,7 @@ namespace DeviceStandIn
         public readonly object Sync = new object();
 
         IPAddress _defaultIp, _defaultMask, _defaultGateway;
-        bool _defaultDhcp;
+        bool _defaultDhcp, _defaultName;
         string _defaultNetbiosName;
         int _defaultComAddress;
 
@@ -84,14 +88,18 @@ namespace DeviceStandIn
                     case "pad": d.ReadPad = (int)ParseUInt(value); break;
                     case "secure": d.Secure = value == "1"; break;
                     case "address": d.ComAddress = (int)ParseUInt(value); break;
+                    case "com": d.ComPort = (int)ParseUInt(value); break;
+                    case "mute": d.Mute = value == "1"; break;
                     default: throw new ArgumentException("unknown device key " + key);
                 }
             }
             if (d.IdCom == 0) d.IdCom = d.Id;
             if (d.IdHash == 0) d.IdHash = d.IdCom;
             d.Name ??= d.Serial.ToString();
+            // A device without a name of its own answers with its default NetBIOS name.
+            if (d.NetbiosName == "") d.NetbiosName = "DEV" + d.Serial.ToString("X8");
             d._defaultIp = d.Ip; d._defaultMask = d.Mask; d._defaultGateway = d.Gateway;
-            d._defaultDhcp = d.Dhcp; d._defaultNetbiosName = d.NetbiosName; d._defaultComAddress = d.ComAddress;
+            d._defaultDhcp = d.Dhcp; d._defaultNetbiosName = d.NetbiosName; d._defaultName = d.DefaultName; d._defaultComAddress = d.ComAddress;
             d.Folder = Path.Combine(stateDir, d.Name);
             Directory.CreateDirectory(d.Folder);
             var flash = Path.Combine(d.Folder, "flash.bin");
@@ -112,7 +120,7 @@ namespace DeviceStandIn
         public void RestoreDefaults()
         {
             Ip = _defaultIp; Mask = _defaultMask; Gateway = _defaultGateway;
-            Dhcp = _defaultDhcp; NetbiosName = _defaultNetbiosName; DefaultName = _defaultNetbiosName == "";
+            Dhcp = _defaultDhcp; NetbiosName = _defaultNetbiosName; DefaultName = _defaultName;
             ComAddress = _defaultComAddress;
         }
 

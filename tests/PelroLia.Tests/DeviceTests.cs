@@ -145,7 +145,7 @@ namespace PelroLia.Tests
             var device = OnEthernet(new Enks2BKV(), "10.77.0.45");
             Assert.True(device.ResetCfg());
 
-            Assert.Equal("", _standIn.State("bkv")["netbios"]);
+            Assert.Equal("DEVFFFFFFFF", _standIn.State("bkv")["netbios"]);
             Assert.Equal(Locale.BaseDevice.ResetCfgSuccess, _status.Messages.Last());
         }
 

@@ -50,6 +50,13 @@ namespace PelroLia.Tests
         {
             try { _process.Kill(); } catch (InvalidOperationException) { }
             _process.WaitForExit();
+            // The ports and USB devices of this stand-in go with it.
+            foreach (var variable in new[] { "WIN32STUB_COMDIR", "WIN32STUB_HIDDIR" })
+            {
+                var dir = Environment.GetEnvironmentVariable(variable);
+                if (dir != null)
+                    foreach (var file in Directory.GetFiles(dir)) File.Delete(file);
+            }
         }
     }
 
