@@ -7,7 +7,11 @@
 # Usage: bash stubs/netns.sh COMMAND [ARGS...]   (needs root and iproute2)
 set -euo pipefail
 ns="pelrolia-$$"
-cleanup() { ip netns del "$ns" 2>/dev/null || true; }
+cleanup() {
+  # Stand-ins left behind by a test run that died go with the namespace.
+  ip netns pids "$ns" 2>/dev/null | xargs -r kill 2>/dev/null || true
+  ip netns del "$ns" 2>/dev/null || true
+}
 trap cleanup EXIT
 ip netns add "$ns"
 ip -n "$ns" link set lo up

@@ -6,6 +6,7 @@ set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
 cd "$root"
 dotnet build stubs/device -c Release -nologo -v q -clp:ErrorsOnly
+dotnet build stubs/firmware-server -c Release -nologo -v q -clp:ErrorsOnly
 dotnet build tests/PelroLia.Tests -c Release -nologo -v q -clp:ErrorsOnly
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 source stubs/env.sh

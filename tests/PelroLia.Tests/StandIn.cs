@@ -18,14 +18,35 @@ namespace PelroLia.Tests
 
         public string StateDir { get; } = Mhx.TempDir();
 
+        /// <summary>
+        /// The device stand-in playing the given devices (see StandIn.Spec).
+        /// </summary>
         public StandIn(params string[] devices)
         {
+            _process = Start("device", "device-standin", "--state \"{0}\" " + string.Join(" ", devices.Select(x => $"--device \"{x}\"")));
+        }
+
+        StandIn(string folder, string program, string args)
+        {
+            _process = Start(folder, program, args);
+        }
+
+        /// <summary>
+        /// The firmware server stand-in serving StateDir.
+        /// </summary>
+        public static StandIn FirmwareServer() => new StandIn("firmware-server", "firmware-server", "\"{0}\" http://127.0.0.1:8000/");
+
+        /// <summary>
+        /// Runs stubs/FOLDER/bin/Release/net10.0/PROGRAM.dll; {0} in the arguments is StateDir.
+        /// </summary>
+        Process Start(string folder, string program, string args)
+        {
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
-            var dll = Path.Combine(root, "stubs/device/bin/Release/net10.0/device-standin.dll");
-            var args = $"\"{dll}\" --state \"{StateDir}\" " + string.Join(" ", devices.Select(x => $"--device \"{x}\""));
-            _process = Process.Start(new ProcessStartInfo("dotnet", args) { UseShellExecute = false, RedirectStandardOutput = true });
-            if (_process.StandardOutput.ReadLine() != "ready")
-                throw new InvalidOperationException("the device stand-in did not start");
+            var dll = Path.Combine(root, "stubs", folder, "bin/Release/net10.0", program + ".dll");
+            var process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" " + string.Format(args, StateDir)) { UseShellExecute = false, RedirectStandardOutput = true });
+            if (process.StandardOutput.ReadLine() != "ready")
+                throw new InvalidOperationException(program + " did not start");
+            return process;
         }
 
         /// <summary>
