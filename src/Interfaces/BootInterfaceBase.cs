@@ -20,15 +20,20 @@ namespace PelroLia.Interfaces
             Usb = new BootInterfaceUsb(status, operation);
         }
 
-        protected BootInterfaceBase(IStatus status, IOperation operation)
+        protected BootInterfaceBase(string name, IStatus status, IOperation operation)
         {
+            Name = name;
             Status = status;
             Operation = operation;
         }
 
         public abstract BootInterfaceType Type { get; }
 
-        public abstract string Name { get; }
+        /// <summary>
+        /// Shown in the interface list. One property of the base class, so that a list binding
+        /// reads it from every kind of link.
+        /// </summary>
+        public string Name { get; }
 
         /// <summary>
         /// Where the device reports messages, errors and progress; may be null.

@@ -4,13 +4,11 @@ namespace PelroLia.Interfaces
 {
     public class BootInterfaceCom : BootInterfaceBase
     {
-        public BootInterfaceCom(IStatus status, IOperation operation) : base(status, operation)
+        public BootInterfaceCom(IStatus status, IOperation operation) : base(Locale.Default.ComPort, status, operation)
         {
         }
 
         public override BootInterfaceType Type => BootInterfaceType.Com;
-
-        public override string Name => Locale.Default.ComPort;
 
         /// <summary>n of "COMn"</summary>
         public int PortNumber { get; set; }

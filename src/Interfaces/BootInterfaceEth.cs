@@ -10,7 +10,7 @@ namespace PelroLia.Interfaces
     /// </summary>
     public class BootInterfaceEth : BootInterfaceBase
     {
-        public BootInterfaceEth(IStatus status, IOperation operation) : base(status, operation)
+        public BootInterfaceEth(IStatus status, IOperation operation) : base("Ethernet", status, operation)
         {
             DeviceIds = new List<uint>();
         }
@@ -22,8 +22,6 @@ namespace PelroLia.Interfaces
         }
 
         public override BootInterfaceType Type => BootInterfaceType.Eth;
-
-        public override string Name => "Ethernet";
 
         /// <summary>IP address or host name of the device</summary>
         public string Host { get; set; }

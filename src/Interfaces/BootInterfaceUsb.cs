@@ -2,13 +2,11 @@ namespace PelroLia.Interfaces
 {
     public class BootInterfaceUsb : BootInterfaceBase
     {
-        public BootInterfaceUsb(IStatus status, IOperation operation) : base(status, operation)
+        public BootInterfaceUsb(IStatus status, IOperation operation) : base("USB", status, operation)
         {
         }
 
         public override BootInterfaceType Type => BootInterfaceType.Usb;
-
-        public override string Name => "USB";
 
         /// <summary>
         /// HID path of the chosen device; null when none is chosen.

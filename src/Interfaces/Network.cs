@@ -497,6 +497,10 @@ namespace PelroLia.Interfaces
 			catch (ObjectDisposedException)
 			{
 			}
+			catch (SocketException)
+			{
+				// Mono completes the pending receive of a closed socket with "interrupted".
+			}
 		}
 
 		private static void EndReceive(IAsyncResult ar)

@@ -149,11 +149,11 @@ namespace PelroLia.ViewModels
 
         protected virtual void OnSelectedIndexChanged()
         {
-            // Raised on the UI thread when called from another thread; the handler is passed to
-            // Invoke with EventArgs.Empty only.
+            // Raised on the UI thread when called from another thread, with the same arguments
+            // as the direct call.
             if (InvokeSynchronizer.InvokeRequired && SelectedIndexChanged != null)
             {
-                InvokeSynchronizer.Invoke(SelectedIndexChanged, new EventArgs[] { EventArgs.Empty });
+                InvokeSynchronizer.Invoke(SelectedIndexChanged, new object[] { this, EventArgs.Empty });
             }
             else
             {

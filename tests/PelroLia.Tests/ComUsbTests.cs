@@ -31,7 +31,7 @@ namespace PelroLia.Tests
     /// The USB device list (J2), the COM port list (J4) and Update over USB and COM (J11)
     /// through the Windows DLL stand-ins.
     /// </summary>
-    [Collection("network")]
+    [Collection("program")]
     public class ComUsbTests : IClassFixture<ComUsbFixture>
     {
         readonly StandIn _standIn;

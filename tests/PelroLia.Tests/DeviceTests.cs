@@ -31,7 +31,7 @@ namespace PelroLia.Tests
     /// The device jobs over Ethernet against the device stand-in (J11-J17), with the link the
     /// main window gives the device, and the checks made on the way.
     /// </summary>
-    [Collection("network")]
+    [Collection("program")]
     public class DeviceTests : IClassFixture<DeviceFixture>
     {
         readonly StandIn _standIn;

@@ -33,7 +33,7 @@ namespace PelroLia.Tests
     /// Discovery (J19), applying network settings (J20), selecting a device for the main window
     /// (J23) and the bulk update (J24), through DiscoveryManager and the device view models.
     /// </summary>
-    [Collection("network")]
+    [Collection("program")]
     public class DiscoveryTests : IClassFixture<DiscoveryFixture>
     {
         readonly StandIn _standIn;

@@ -43,7 +43,7 @@ namespace PelroLia.Tests
     /// Downloading the newest firmware from the list (J8) and before an update (J10), against
     /// the firmware server stand-in.
     /// </summary>
-    [Collection("network")]
+    [Collection("program")]
     public class DownloadTests : IClassFixture<DownloadFixture>
     {
         readonly DownloadFixture _f;

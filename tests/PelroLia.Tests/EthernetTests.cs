@@ -34,7 +34,7 @@ namespace PelroLia.Tests
     /// The Ethernet host list (J3) and changing the network settings of a device (J20) against
     /// the device stand-in.
     /// </summary>
-    [Collection("network")]
+    [Collection("program")]
     public class EthernetTests : IClassFixture<EthernetFixture>
     {
         readonly EthernetFixture _f;

@@ -12,6 +12,7 @@ namespace PelroLia.Tests
     /// Opening a firmware file (J6): the device's reader builds the image and gives the version,
     /// and refuses files that are not for it or are broken.
     /// </summary>
+    [Collection("program")]
     public class FirmwareFileTests
     {
         readonly string _dir = Mhx.TempDir();

@@ -3,6 +3,7 @@ using Xunit;
 
 namespace PelroLia.Tests
 {
+    [Collection("program")]
     public class StateTests
     {
         [Fact]

@@ -1,0 +1,195 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using PelroLia.Devices;
+using PelroLia.ViewModels;
+using PipeProtocol;
+using Xunit;
+using static PelroLia.LocaleBase;
+
+namespace PelroLia.Tests
+{
+    public sealed class MainWindowFixture : IDisposable
+    {
+        public readonly StandIn Server = StandIn.FirmwareServer();
+        public readonly MainForm Form;
+        public readonly FDD AutoDownloaded;
+
+        public MainWindowFixture()
+        {
+            var dir = Path.Combine(Server.StateDir, "frm_fdd");
+            Directory.CreateDirectory(dir);
+            AutoDownloaded = DeviceList.GetAll().OfType<FDD>().Single();
+            Mhx.Write(Path.Combine(dir, "frm_fdd_2_0.mhx"), AutoDownloaded.ID, 0x02000000, new System.Collections.Generic.Dictionary<uint, byte[]> { [64 * 1024] = new byte[] { 1, 2, 3 } }, 512, 64);
+            // Ticked for download in the options (J9).
+            AutoDownloaded.AutoUpdateFirmwareEnabled = true;
+            // As Main does before the window is made.
+            BindingNotifications.Register();
+            Form = new MainForm();
+            Form.Show();
+            Pump(() => Form.Visible, 5000);
+        }
+
+        /// <summary>
+        /// Runs the window's messages, as its message loop does, until done or the time is up.
+        /// </summary>
+        public static bool Pump(Func<bool> done, int ms)
+        {
+            var timer = Stopwatch.StartNew();
+            while (!done() && timer.ElapsedMilliseconds < ms)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+            return done();
+        }
+
+        /// <summary>
+        /// A control of the main window by name; the discovery panel's own controls are left out.
+        /// </summary>
+        public T Find<T>(string name) where T : Control
+        {
+            var discovery = Form.Controls.Find("discoveryPanel", true).Single();
+            return (T)Form.Controls.Find(name, true).Single(x => x == discovery || !discovery.Contains(x));
+        }
+
+        public ToolStripMenuItem Menu(string name) =>
+            Form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().SelectMany(x => x.DropDownItems.OfType<ToolStripMenuItem>()).Single(x => x.Name == name);
+
+        public void Dispose()
+        {
+            Form.Close();
+            Form.Dispose();
+            Server.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// The main window under Xvfb: choosing a model (J1), the views (J18), a file handed over
+    /// the pipe (J7), the options (J25) and the background download (J9); the second start (J7)
+    /// and remembering the state (J28).
+    /// </summary>
+    [Collection("program")]
+    public class MainWindowTests : IClassFixture<MainWindowFixture>
+    {
+        readonly MainWindowFixture _f;
+        readonly ProgramFixture _program;
+
+        public MainWindowTests(MainWindowFixture fixture, ProgramFixture program)
+        {
+            _f = fixture;
+            _program = program;
+        }
+
+        [Fact]
+        public void SecondStartHandsItsFileToTheFirst()
+        {
+            Assert.True(_program.Handed);
+            Assert.Equal(_program.SecondStartFile, _program.HandedPath);
+        }
+
+        [Fact]
+        public void WindowListsSeriesModelsAndTheirInterfaces()
+        {
+            var series = _f.Find<ComboBox>("seriesComboBox");
+            var devices = _f.Find<ComboBox>("devicesComboBox");
+            var interfaces = _f.Find<ComboBox>("interfacesComboBox");
+            Assert.Equal(DeviceList.GetSeries().Count, series.Items.Count);
+
+            series.SelectedIndex = DeviceList.GetSeries().Keys.ToList().IndexOf(Locale.Devices.EnmvGroup);
+            var enmv3 = DeviceList.GetSeries()[Locale.Devices.EnmvGroup].OfType<Enmv3>().Single();
+            devices.SelectedIndex = devices.Items.IndexOf(enmv3);
+            Application.DoEvents();
+
+            Assert.Equal(new[] { "USB", "Ethernet" }, interfaces.Items.Cast<object>().Select(x => x.ToString()));
+            interfaces.SelectedIndex = 1;
+            Application.DoEvents();
+            Assert.True(_f.Find<Control>("ethPanel").Visible);
+            Assert.False(_f.Find<Control>("usbPanel").Visible);
+        }
+
+        [Fact]
+        public void ViewsShowTheirPanels()
+        {
+            _f.Menu("discoveryViewMenuItem").PerformClick();
+            Application.DoEvents();
+            Assert.True(_f.Find<Control>("discoveryPanel").Visible);
+            Assert.False(_f.Find<Control>("buttonsTablePanel").Visible);
+
+            _f.Menu("extendedViewMenuItem").PerformClick();
+            Application.DoEvents();
+            Assert.False(_f.Find<Control>("discoveryPanel").Visible);
+            Assert.True(_f.Find<Control>("connectButton").Visible);
+
+            _f.Menu("simpleViewMenuItem").PerformClick();
+            Application.DoEvents();
+            Assert.False(_f.Find<Control>("connectButton").Visible);
+            Assert.True(_f.Find<Control>("autoButton").Visible);
+        }
+
+        [Fact]
+        public void FileOfAnotherModelHandedOverThePipeSwitchesTheModel()
+        {
+            var model = DeviceList.GetAll().OfType<Enmv1W>().Single();
+            var path = Mhx.Write(Path.Combine(Mhx.TempDir(), "enmv.mhx"), model.ID, 0x01000000, new System.Collections.Generic.Dictionary<uint, byte[]>(), 512, 64);
+
+            Assert.True(PipeWorker.Send(path));
+
+            Assert.True(MainWindowFixture.Pump(() => _f.Find<ComboBox>("devicesComboBox").SelectedItem == model, 5000));
+            Assert.Equal(Locale.Devices.EnmvGroup, _f.Find<ComboBox>("seriesComboBox").Text);
+            Assert.Equal(path, model.Firmwares.First());
+        }
+
+        [Fact]
+        public void OptionsOkWritesTheSettings()
+        {
+            State.Current.SkipVerify = false;
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                var options = Application.OpenForms.OfType<ParametersForm>().FirstOrDefault();
+                if (options == null) return;
+                timer.Stop();
+                ((CheckBox)options.Controls.Find("skipVerify", true).Single()).Checked = true;
+                ((Button)options.Controls.Find("okButton", true).Single()).PerformClick();
+            };
+            timer.Start();
+
+            _f.Menu("parametersMenuItem").PerformClick();
+
+            Assert.True(State.Current.SkipVerify);
+            State.Current.SkipVerify = false;
+        }
+
+        [Fact]
+        public void TickedModelGetsItsNewestFirmwareInTheBackground()
+        {
+            var expected = Path.Combine(PathManager.FirmwareDirectory, "frm_fdd_2_0.mhx");
+            Assert.True(MainWindowFixture.Pump(() => _f.AutoDownloaded.Firmwares.Contains(expected), 20000));
+            Assert.True(File.Exists(expected));
+        }
+
+        [Fact]
+        public void StateIsKeptForTheNextStart()
+        {
+            var model = DeviceList.GetAll().OfType<Enmv3>().Single();
+            var path = Mhx.Write(Path.Combine(Mhx.TempDir(), "kept.mhx"), model.ID, 0x01000000, new System.Collections.Generic.Dictionary<uint, byte[]>(), 512, 64);
+            var form = new Form();
+            var first = new MainViewModel(new RecordingStatus(), new Operation(), new ButtonsEnabledViewModel(form), form);
+            first.OpenMeter(path, true);
+            first.UpdateViewState(ViewState.Extended);
+            first.SaveState();
+
+            var saved = State.Load();
+            Assert.Equal((int)ViewState.Extended, saved.ViewId);
+            Assert.Equal(path, saved.DevicesState[model.ID].MetersList.Split('\r', '\n').First());
+
+            var next = new MainViewModel(new RecordingStatus(), new Operation(), new ButtonsEnabledViewModel(form), form);
+            Assert.Same(model, next.Devices.SelectedItem);
+            Assert.Equal(path, next.Firmwares.SelectedItem.FullPath);
+            Assert.Equal(ViewState.Extended, next.ViewState);
+        }
+    }
+}
