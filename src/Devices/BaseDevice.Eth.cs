@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using PelroLia.Interfaces;
 using static PelroLia.LocaleBase;
 

@@ -1,6 +1,5 @@
 using System;
 using PelroLia.Interfaces;
-using RenraZo.Usb;
 using static PelroLia.LocaleBase;
 
 namespace PelroLia.Devices

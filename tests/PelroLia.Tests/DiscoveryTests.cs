@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using PelroLia.Devices;
 using PelroLia.Discovery;
-using PelroLia.Interfaces;
 using Xunit;
 using static PelroLia.LocaleBase;
 
