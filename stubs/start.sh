@@ -24,8 +24,11 @@ dotnet stubs/firmware-server/bin/Release/net10.0/firmware-server.dll stubs/firmw
 trap 'kill $(jobs -p) 2>/dev/null || true' EXIT
 sleep 2
 export MONO_IOMAP=all
+exe="$root/src/bin/Release/net48/PelroLia.exe"
 if [ -n "${DISPLAY:-}" ]; then
-  mono src/bin/Release/net48/PelroLia.exe "$@"
+  mono "$exe" "$@"
 else
-  xvfb-run -a mono src/bin/Release/net48/PelroLia.exe "$@"
+  xvfb-run -a mono "$exe" "$@"
 fi
+# A language change restarts the program in a new process; the stand-ins stay while it runs.
+while pgrep -f "$exe" > /dev/null; do sleep 1; done
