@@ -1,3 +1,5 @@
+using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 
@@ -20,6 +22,18 @@ namespace PelroLia
             {
                 return "";
             }
+        }
+
+        /// <summary>
+        /// Opens an address or a document as the Windows shell does. Mono's shell start runs
+        /// programs alone, so under Mono the target goes to xdg-open.
+        /// </summary>
+        public static void OpenWithShell(string target)
+        {
+            if (Type.GetType("Mono.Runtime") == null)
+                Process.Start(target);
+            else
+                Process.Start("xdg-open", "\"" + target + "\"");
         }
 
         /// <summary>

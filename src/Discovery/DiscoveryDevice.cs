@@ -99,11 +99,11 @@ namespace PelroLia.Discovery
 
             if (string.IsNullOrEmpty(FtpUsername))
             {
-                Process.Start($"ftp://{EthDevice.IPAddress}");
+                Extensions.OpenWithShell($"ftp://{EthDevice.IPAddress}");
                 return;
             }
 
-            Process.Start($"ftp://{FtpUsername}:{FtpPassword}@{EthDevice.IPAddress}");
+            Extensions.OpenWithShell($"ftp://{FtpUsername}:{FtpPassword}@{EthDevice.IPAddress}");
         }
 
         private void UpdateDirtyAndDifferentSubnet()

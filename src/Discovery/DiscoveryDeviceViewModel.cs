@@ -173,7 +173,9 @@ namespace PelroLia.Discovery
         {
             if (_refresh)
                 return;
-            var eth = Value.EthDevice;
+            // Mono's binding writes each text it shows back to the source, the placeholder without
+            // a device too.
+            var eth = Value?.EthDevice;
             if (eth == null)
             {
                 EthSettingsChanged = false;

@@ -361,6 +361,7 @@ namespace PelroLia.Forms
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            base.OnMouseDown(e);
             // Ends any press still being tracked before a new one starts.
             _mouseEventsNode?.OnMouseLeave(e);
             _mouseEventsNode = null;

@@ -11,14 +11,15 @@ namespace PelroLia.ViewModels
         {
             // One-way bindings never write back to the source; others write on every change of the
             // control property.
+            // FormattingEnabled is set again since Mono's Binding drops the constructor's value.
             return new Binding(targetPropertyName, vm, sourcePropertyName, formattingEnabled,
-                oneWay ? DataSourceUpdateMode.Never : DataSourceUpdateMode.OnPropertyChanged);
+                oneWay ? DataSourceUpdateMode.Never : DataSourceUpdateMode.OnPropertyChanged) { FormattingEnabled = formattingEnabled };
         }
 
         public static Binding CreateBinding(this BindingSource bs, string targetPropertyName, string sourcePropertyName, bool oneWay = false, object nullValue = null, bool formattingEnabled = false)
         {
-            return new Binding(targetPropertyName, bs, sourcePropertyName, formattingEnabled,
-                oneWay ? DataSourceUpdateMode.Never : DataSourceUpdateMode.OnPropertyChanged, nullValue);
+            return BindingNotifications.Follow(bs, new Binding(targetPropertyName, bs, sourcePropertyName, formattingEnabled,
+                oneWay ? DataSourceUpdateMode.Never : DataSourceUpdateMode.OnPropertyChanged, nullValue) { FormattingEnabled = formattingEnabled });
         }
 
         public static Binding CreateEnabledBinding(this ViewModelBase vm, string sourcePropertyName, bool oneWay = true)

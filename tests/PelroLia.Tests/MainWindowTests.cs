@@ -2,8 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using PelroLia.Devices;
+using PelroLia.Discovery;
 using PelroLia.ViewModels;
 using PipeProtocol;
 using Xunit;
@@ -13,6 +15,8 @@ namespace PelroLia.Tests
 {
     public sealed class MainWindowFixture : IDisposable
     {
+        // On the LAN before the window's first scan.
+        public readonly StandIn Device = new StandIn(StandIn.Spec(new Enbc(), "w1", 7001, 0x71, "10.77.0.71"));
         public readonly StandIn Server = StandIn.FirmwareServer();
         public readonly MainForm Form;
         public readonly FDD AutoDownloaded;
@@ -63,13 +67,14 @@ namespace PelroLia.Tests
             Form.Close();
             Form.Dispose();
             Server.Dispose();
+            Device.Dispose();
         }
     }
 
     /// <summary>
-    /// The main window under Xvfb: choosing a model (J1), the views (J18), a file handed over
-    /// the pipe (J7), the options (J25) and the background download (J9); the second start (J7)
-    /// and remembering the state (J28).
+    /// The main window under Xvfb: choosing a model (J1), the views (J18), the discovery panel's
+    /// tree and panes (J19, J24), a file handed over the pipe (J7), the options (J25) and the
+    /// background download (J9); the second start (J7) and remembering the state (J28).
     /// </summary>
     [Collection("program")]
     public class MainWindowTests : IClassFixture<MainWindowFixture>
@@ -127,6 +132,54 @@ namespace PelroLia.Tests
             Application.DoEvents();
             Assert.False(_f.Find<Control>("connectButton").Visible);
             Assert.True(_f.Find<Control>("autoButton").Visible);
+        }
+
+        /// <summary>
+        /// The stand-in device's node in the discovery panel, in the view of the given menu item.
+        /// </summary>
+        DiscoveryDeviceNode DeviceNode(string view)
+        {
+            _f.Menu(view).PerformClick();
+            var tree = (TreeView)_f.Find<Control>("discoveryPanel").Controls.Find("discoveryTreeView", true).Single();
+            DiscoveryDeviceNode node = null;
+            Assert.True(MainWindowFixture.Pump(() => (node = tree.Nodes.Cast<TreeNode>().SelectMany(x => x.Nodes.OfType<DiscoveryDeviceNode>())
+                .FirstOrDefault(x => x.Item.Value.EthDevice?.SerialNumber == 7001)) != null, 10000));
+            MainWindowFixture.Pump(() => false, 300);
+            return node;
+        }
+
+        /// <summary>
+        /// A press and release of the left button at a point of the node's row, as the window
+        /// hands them to the tree.
+        /// </summary>
+        static void Click(TreeNode node, int x)
+        {
+            var args = new MouseEventArgs(MouseButtons.Left, 1, node.Bounds.X + x, node.Bounds.Y + node.Bounds.Height / 2, 0);
+            foreach (var name in new[] { "OnMouseDown", "OnMouseUp" })
+                typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(node.TreeView, new object[] { args });
+            MainWindowFixture.Pump(() => false, 300);
+        }
+
+        [Fact]
+        public void ClickedDeviceNodeShowsItsSettingsPane()
+        {
+            Click(DeviceNode("discoveryViewMenuItem"), 40);
+
+            var pane = _f.Find<Control>("discoveryPanel").Controls.Find("deviceView", true).Single();
+            Assert.True(pane.Visible);
+            Assert.Equal("10.77.0.71", pane.Controls.Find("ipAddressTextBox", true).Single().Text);
+            _f.Menu("simpleViewMenuItem").PerformClick();
+        }
+
+        [Fact]
+        public void ClickOnANodesCheckboxTicksItForTheBulkUpdate()
+        {
+            var node = DeviceNode("discoveryProgramViewMenuItem");
+            Click(node, 8);
+
+            Assert.True(node.Item.ReadyForUpdate);
+            Click(node, 8);
+            _f.Menu("simpleViewMenuItem").PerformClick();
         }
 
         [Fact]
