@@ -121,9 +121,9 @@ namespace PelroLia
                     continue;
                 }
 
-                // Each line is wrapped in an RTF field group and ends with \line, since RTF
-                // ignores plain line breaks.
-                line = $"{{\\field {line}}}\\line";
+                // Each line is wrapped in an RTF group and ends with \line, since RTF ignores
+                // plain line breaks.
+                line = $"{{{line}}}\\line";
                 if (fileMacro.IsMatch(line))
                 {
                     var match = fileMacro.Match(line);
@@ -135,8 +135,8 @@ namespace PelroLia
                     {
                         _links.Add(text, uri);
                     }
-                    var link = "{\\field{\\*\\fldinst{HYPERLINK\"URL\"}}{\\fldrslt{\\ul\\cf1 TEXT}}}";
-                    link = Regex.Replace(link, "URL", uri.AbsoluteUri);
+                    // Underlined in colour 1; the click on it is taken by WarningBoxMouseClick.
+                    var link = "{\\ul\\cf1 TEXT}";
                     // Backslashes are doubled because a single backslash starts an RTF control
                     // word.
                     link = Regex.Replace(link, "TEXT", text.Replace("\\", "\\\\"));
@@ -165,7 +165,7 @@ namespace PelroLia
             }
             // Declares code page 1251 and Cyrillic charset so Russian text renders. Colour entry 1
             // (navy) is what \cf1 in links refers to.
-            warningBox.Rtf = @"{\rtf1\ansi\ansicpg1251\deff0\deflang1049{\fonttbl{\f0\fnil\fcharset204 Consolas;} {\colortbl ;\red0\green0\blue128;}" + warning + "}";
+            warningBox.Rtf = @"{\rtf1\ansi\ansicpg1251\deff0\deflang1049{\fonttbl{\f0\fnil\fcharset204 Consolas;}}{\colortbl ;\red0\green0\blue128;}" + warning + "}";
 
             // Positions are taken from the rendered plain text because RTF markup shifts the
             // offsets.
@@ -185,8 +185,9 @@ namespace PelroLia
 
         private void LinkClicked(Uri uri)
         {
-            // Turns the file URI back into a Windows path with unescaped characters.
-            var file = Uri.UnescapeDataString(uri.AbsolutePath.Replace("/", "\\"));
+            // Turns the file URI back into a path of this system (a Windows path on Windows) with
+            // unescaped characters.
+            var file = Uri.UnescapeDataString(uri.AbsolutePath.Replace('/', Path.DirectorySeparatorChar));
             var ext = Path.GetExtension(file).Trim('.').ToLower();
             var isAcrobat = ext == "pdf" || ext == "txt";
             if (!Directory.Exists(file) && !isAcrobat)
@@ -202,13 +203,19 @@ namespace PelroLia
             }
 
 
+            if (isAcrobat)
+            {
+                Extensions.OpenWithShell(file);
+                return;
+            }
+
             var process = new Process();
             var psi = new ProcessStartInfo()
             {
-                FileName = isAcrobat ? file : "explorer",
+                FileName = "explorer",
                 CreateNoWindow = true,
                 WindowStyle = ProcessWindowStyle.Normal,
-                Arguments = isAcrobat ? "" : file,
+                Arguments = file,
             };
 
             process.StartInfo = psi;

@@ -304,9 +304,10 @@ namespace PelroLia.ViewModels
         public ButtonsEnabledViewModel(ISynchronizeInvoke sync) : base(sync)
         {
             // Runs once so the initial flags reflect the current status. After that, every
-            // bootloader status change recomputes them.
+            // bootloader status change recomputes them, on the UI thread, since an operation's
+            // thread changes the status too.
             Update();
-            BootloaderStatus.StatusChanged += (s, e) => Update();
+            BootloaderStatus.StatusChanged += (s, e) => Invoke(Update);
         }
 
         #region Methods

@@ -27,7 +27,7 @@ namespace PelroLia.Tests
     }
 
     /// <summary>
-    /// The device jobs over Ethernet against the device stand-in (J11-J17), with the link the
+    /// The device jobs over Ethernet against the device stand-in (J11-J17 but J16), with the link the
     /// main window gives the device, and the checks made on the way.
     /// </summary>
     [Collection("program")]
@@ -162,24 +162,6 @@ namespace PelroLia.Tests
             _operation.Start();
             device.EnterKey(new byte[0]);
             Assert.Equal(Locale.BaseDevice.InvalidPacketHeader, _status.Errors.Last());
-            device.Reset();
-        }
-
-        [Fact]
-        public void SerialIsSetOnceOnABlankUnit()
-        {
-            var device = OnEthernet(new Enks2BKV(), "10.77.0.45");
-
-            Assert.True(device.Connect());
-            Assert.Equal(Locale.BaseDevice.NotSerialNumber, device.SerialNumberText);
-            device.SetSerial(777);
-            Assert.Equal(777u, device.SerialNumber);
-            Assert.Equal("777", _standIn.State("bkv")["serial"]);
-
-            _operation.Start();
-            device.SetSerial(778);
-            Assert.Equal(Locale.BaseDevice.SerialNumberSetException, _status.Errors.Last());
-            Assert.Equal("777", _standIn.State("bkv")["serial"]);
             device.Reset();
         }
 

@@ -15,8 +15,9 @@ namespace PelroLia.Tests
 {
     public sealed class MainWindowFixture : IDisposable
     {
-        // On the LAN before the window's first scan.
-        public readonly StandIn Device = new StandIn(StandIn.Spec(new Enbc(), "w1", 7001, 0x71, "10.77.0.71"));
+        // On the LAN before the window's first scan; the second is a blank unit.
+        public readonly StandIn Device = new StandIn(StandIn.Spec(new Enbc(), "w1", 7001, 0x75, "10.77.0.75"),
+            StandIn.Spec(new Enip2M(), "blank", 0, 0x76, "10.77.0.76"));
         public readonly StandIn Server = StandIn.FirmwareServer();
         public readonly MainForm Form;
         public readonly FDD AutoDownloaded;
@@ -73,8 +74,9 @@ namespace PelroLia.Tests
 
     /// <summary>
     /// The main window under Xvfb: choosing a model (J1), the views (J18), the discovery panel's
-    /// tree and panes (J19, J24), a file handed over the pipe (J7), the options (J25) and the
-    /// background download (J9); the second start (J7) and remembering the state (J28).
+    /// tree and panes (J19, J24), setting a serial number (J16), the firmware warning on Update
+    /// (J11), a file handed over the pipe (J7), the options (J25) and the background download (J9);
+    /// the second start (J7) and remembering the state (J28).
     /// </summary>
     [Collection("program")]
     public class MainWindowTests : IClassFixture<MainWindowFixture>
@@ -167,7 +169,7 @@ namespace PelroLia.Tests
 
             var pane = _f.Find<Control>("discoveryPanel").Controls.Find("deviceView", true).Single();
             Assert.True(pane.Visible);
-            Assert.Equal("10.77.0.71", pane.Controls.Find("ipAddressTextBox", true).Single().Text);
+            Assert.Equal("10.77.0.75", pane.Controls.Find("ipAddressTextBox", true).Single().Text);
             _f.Menu("simpleViewMenuItem").PerformClick();
         }
 
@@ -180,6 +182,78 @@ namespace PelroLia.Tests
             Assert.True(node.Item.ReadyForUpdate);
             Click(node, 8);
             _f.Menu("simpleViewMenuItem").PerformClick();
+        }
+
+        /// <summary>
+        /// Clicks a button of the window once the running operation lets it be clicked.
+        /// </summary>
+        void Press(string button)
+        {
+            var control = _f.Find<Button>(button);
+            Assert.True(MainWindowFixture.Pump(() => control.Enabled, 10000));
+            control.PerformClick();
+        }
+
+        [Fact]
+        public void SerialIsSetOnceOnABlankUnit()
+        {
+            var model = DeviceList.GetAll().OfType<Enip2M>().Single();
+            _f.Find<ComboBox>("seriesComboBox").SelectedIndex = DeviceList.GetSeries().Keys.ToList().IndexOf(model.GroupName);
+            var devices = _f.Find<ComboBox>("devicesComboBox");
+            devices.SelectedIndex = devices.Items.IndexOf(model);
+            var interfaces = _f.Find<ComboBox>("interfacesComboBox");
+            interfaces.SelectedIndex = interfaces.Items.Cast<object>().Select(x => x.ToString()).ToList().IndexOf("Ethernet");
+            // An emptied host takes the first unit that the refreshed list finds: the blank one.
+            var host = _f.Find<ComboBox>("hostComboBox");
+            host.Text = "";
+            Press("updateEthButton");
+            Assert.True(MainWindowFixture.Pump(() => host.Text == "10.77.0.76", 10000));
+            _f.Menu("extendedViewMenuItem").PerformClick();
+            var set = _f.Find<Button>("setSerialButton");
+
+            Press("connectButton");
+            Assert.True(MainWindowFixture.Pump(() => set.Visible, 10000));
+            // Drawn and clicked on the window's own thread.
+            Assert.False(set.InvokeRequired);
+            _f.Find<NumericUpDown>("setSerialNumericUpDown").Value = 777;
+            set.PerformClick();
+            Assert.True(MainWindowFixture.Pump(() => _f.Device.State("blank")["serial"] == "777", 10000));
+
+            Press("resetButton");
+            Press("connectButton");
+            var reset = _f.Find<Button>("resetButton");
+            Assert.True(MainWindowFixture.Pump(() => reset.Enabled, 10000));
+            Assert.False(set.Visible);
+            Assert.Equal(777, _f.Find<NumericUpDown>("setSerialNumericUpDown").Value);
+            Press("resetButton");
+            Assert.True(MainWindowFixture.Pump(() => _f.Find<Button>("connectButton").Enabled, 10000));
+            _f.Menu("simpleViewMenuItem").PerformClick();
+        }
+
+        [Fact]
+        public void WarningFileBesideTheFirmwareIsShownOnUpdate()
+        {
+            var model = DeviceList.GetAll().OfType<Enkm3>().Single();
+            var dir = Mhx.TempDir();
+            var path = Mhx.Write(Path.Combine(dir, "warned.mhx"), model.ID, 0x01000000, new System.Collections.Generic.Dictionary<uint, byte[]>(), 512, 64);
+            File.WriteAllLines(Path.Combine(dir, "warned_warning.txt"), new[] { "Только для ревизии B.", "", "For revision B boards only.", "Read *notes.pdf* first." });
+            Assert.True(PipeWorker.Send(path));
+            Assert.True(MainWindowFixture.Pump(() => _f.Find<ComboBox>("devicesComboBox").SelectedItem == model, 5000));
+            string shown = null;
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                var warning = Application.OpenForms.OfType<FirmwareWarningForm>().FirstOrDefault();
+                if (warning == null) return;
+                timer.Stop();
+                shown = warning.Controls.Find("warningBox", true).Single().Text;
+                ((Button)warning.Controls.Find("cancelButton", true).Single()).PerformClick();
+            };
+            timer.Start();
+
+            Press("autoButton");
+
+            Assert.Equal("For revision B boards only.\nRead notes.pdf first.\n", shown);
         }
 
         [Fact]
