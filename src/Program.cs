@@ -33,9 +33,16 @@ namespace PelroLia
                         owned = true;
                     }
                 }
+                var file = args.Length > 0 && !restart ? Path.GetFullPath(args[0]) : "";
                 if (!owned)
                 {
-                    PipeWorker.Send(args.Length > 0 && !restart ? Path.GetFullPath(args[0]) : "");
+                    PipeWorker.Send(file);
+                    return;
+                }
+                // Mono keeps a named mutex within its process, so there a running instance is
+                // found by its answer on the pipe, and takes the file.
+                if (!restart && Type.GetType("Mono.Runtime") != null && PipeWorker.Send(file, 300))
+                {
                     return;
                 }
 

@@ -31,8 +31,8 @@ namespace PelroLia
         /// </summary>
         public string UpdateAvailableQuestionFormat = "На сервере {0} доступна новая прошивка {1} {2}.\r\n\r\nВы желаете загрузить новую версию и записать ее в устройство?";
         /// <summary>
-        /// {0} is not used here, but string.Format still needs three arguments because {2} appears.
-        /// Pass the same arguments as UpdateAvailableQuestionFormat.
+        /// This needs two format arguments, the two parts that describe the firmware, as the
+        /// English text does.
         /// </summary>
         public string UpdateAvailableLocalQuestionFormat = "Доступна новая прошивка {0} {1}.\r\n\r\nВы желаете использовать новую версию и записать ее в устройство?";
         public string UpdateNotAvailiable = "Загрузка прошивки для данного прибора недоступна.";

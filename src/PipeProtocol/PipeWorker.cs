@@ -90,15 +90,15 @@ namespace PipeProtocol
         }
 
         /// <summary>
-        /// Hands a path to the running instance; false when none answers within 2 s.
+        /// Hands a path to the running instance; false when none answers within the timeout.
         /// </summary>
-        public static bool Send(string path)
+        public static bool Send(string path, int timeout = 2000)
         {
             try
             {
                 using (var client = new NamedPipeClientStream(".", PipeName, PipeDirection.Out))
                 {
-                    client.Connect(2000);
+                    client.Connect(timeout);
                     var bytes = Encoding.UTF8.GetBytes(path ?? "");
                     client.Write(bytes, 0, bytes.Length);
                 }

@@ -395,6 +395,9 @@ namespace PelroLia.ViewModels
                     device.ComPortSpeed = devState.ComPortBaudRate;
                     device.ComPortAddress = devState.ComPortAddress;
                     device.DisableCheckFirmwareWarning = devState.DisableCheckFirmwareWarning;                    
+                    // The firmware list may show this device already (the first one seeds it), so
+                    // it is rebuilt from the restored files.
+                    device.OnFirmwaresUpdated();
                 }
             }
 

@@ -82,19 +82,10 @@ namespace PelroLia.Tests
     public class MainWindowTests : IClassFixture<MainWindowFixture>
     {
         readonly MainWindowFixture _f;
-        readonly ProgramFixture _program;
 
-        public MainWindowTests(MainWindowFixture fixture, ProgramFixture program)
+        public MainWindowTests(MainWindowFixture fixture)
         {
             _f = fixture;
-            _program = program;
-        }
-
-        [Fact]
-        public void SecondStartHandsItsFileToTheFirst()
-        {
-            Assert.True(_program.Handed);
-            Assert.Equal(_program.SecondStartFile, _program.HandedPath);
         }
 
         [Fact]
@@ -257,12 +248,14 @@ namespace PelroLia.Tests
         }
 
         [Fact]
-        public void FileOfAnotherModelHandedOverThePipeSwitchesTheModel()
+        public void SecondStartHandsItsFileToTheRunningWindow()
         {
             var model = DeviceList.GetAll().OfType<Enmv1W>().Single();
             var path = Mhx.Write(Path.Combine(Mhx.TempDir(), "enmv.mhx"), model.ID, 0x01000000, new System.Collections.Generic.Dictionary<uint, byte[]>(), 512, 64);
 
-            Assert.True(PipeWorker.Send(path));
+            // The program started again with the file, as a user does.
+            var second = Process.Start(new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName, $"\"{typeof(State).Assembly.Location}\" \"{path}\"") { UseShellExecute = false });
+            Assert.True(second.WaitForExit(10000));
 
             Assert.True(MainWindowFixture.Pump(() => _f.Find<ComboBox>("devicesComboBox").SelectedItem == model, 5000));
             Assert.Equal(Locale.Devices.EnmvGroup, _f.Find<ComboBox>("seriesComboBox").Text);
@@ -301,8 +294,9 @@ namespace PelroLia.Tests
         [Fact]
         public void StateIsKeptForTheNextStart()
         {
-            var model = DeviceList.GetAll().OfType<Enmv3>().Single();
-            var path = Mhx.Write(Path.Combine(Mhx.TempDir(), "kept.mhx"), model.ID, 0x01000000, new System.Collections.Generic.Dictionary<uint, byte[]>(), 512, 64);
+            // The first model seeds the window's lists before the state is restored.
+            var model = DeviceList.GetAll().First();
+            var path = Mhx.Write(Path.Combine(Mhx.TempDir(), "kept.mhx"), model.ID, 0x01000000, new System.Collections.Generic.Dictionary<uint, byte[]>(), model.HexSize, model.HexProtect);
             var form = new Form();
             var first = new MainViewModel(new RecordingStatus(), new Operation(), new ButtonsEnabledViewModel(form), form);
             first.OpenMeter(path, true);
@@ -313,6 +307,8 @@ namespace PelroLia.Tests
             Assert.Equal((int)ViewState.Extended, saved.ViewId);
             Assert.Equal(path, saved.DevicesState[model.ID].MetersList.Split('\r', '\n').First());
 
+            // A new start's model knows no files yet.
+            model.Firmwares.Clear();
             var next = new MainViewModel(new RecordingStatus(), new Operation(), new ButtonsEnabledViewModel(form), form);
             Assert.Same(model, next.Devices.SelectedItem);
             Assert.Equal(path, next.Firmwares.SelectedItem.FullPath);
