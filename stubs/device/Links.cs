@@ -2,8 +2,8 @@
 // whose slave appears as $WIN32STUB_COMDIR/COMn and in the registry's serial device map under
 // $MONO_REGISTRY_PATH; a USB device is a SOCK_SEQPACKET socket $WIN32STUB_HIDDIR/<n>.sock with
 // <n>.id ("vid pid serial"), one message a 65-byte HID report. These are what the kernel32, hid
-// and setupapi stand-ins in stubs/win32 open. After RESET a USB device detaches and comes back,
-// and says so on the FIFO $WIN32STUB_NOTIFY.
+// and setupapi stand-ins in stubs/win32 open. A moment after its answer to RESET a USB device
+// detaches and comes back, and says so on the FIFO $WIN32STUB_NOTIFY.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -138,8 +138,11 @@ namespace DeviceStandIn
             listener.Listen(8);
             void WriteId() => File.WriteAllText(id, $"266e {d.Pid:x4} {d.Serial}\n");
             WriteId();
+            // As a real unit, it leaves the bus only after the tool has taken its answer and ended
+            // the operation, so the tool is waiting for the removal when it comes.
             d.OnReset = () => new Thread(() =>
             {
+                Thread.Sleep(200);
                 File.Delete(id);
                 Notify("remove " + path);
                 Thread.Sleep(300);

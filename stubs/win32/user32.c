@@ -5,9 +5,13 @@
  * "arrive <path>" / "remove <path>" from the FIFO $WIN32STUB_NOTIFY (written by the device
  * stand-in when a USB device restarts) and posts WM_DEVICECHANGE to that window through the X
  * server, as Mono's PostMessage does (a ClientMessage of type _SWF_PostMessageAtom).
+ * SetClipboardViewer likewise posts WM_DRAWCLIPBOARD to its window whenever the X CLIPBOARD
+ * selection changes hands (the XFixes extension tells), until the window is destroyed.
  */
 #include <X11/Xlib.h>
+#include <X11/extensions/Xfixes.h>
 #include <errno.h>
+#include <poll.h>
 #include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -17,15 +21,20 @@
 #include <unistd.h>
 
 #define WM_DEVICECHANGE 0x0219
+#define WM_DRAWCLIPBOARD 0x0308
 #define DBT_DEVICEARRIVAL 0x8000
 #define DBT_DEVICEREMOVECOMPLETE 0x8004
 #define SLOTS 64
 #define SLOT_SIZE 1024
 
 static volatile unsigned long window;
-static pthread_t notify_thread;
+static pthread_t notify_thread, clipboard_thread;
 static int thread_started;
 static unsigned char *slots;
+static volatile unsigned long viewer;
+static Display *clipboard_display;
+static pthread_mutex_t clipboard_lock = PTHREAD_MUTEX_INITIALIZER;
+static int clipboard_started, fixes_event;
 
 intptr_t SendMessage(void *hwnd, uint32_t msg, intptr_t wparam, intptr_t lparam) { return 0; }
 intptr_t SendMessageA(void *hwnd, uint32_t msg, intptr_t wparam, intptr_t lparam) { return 0; }
@@ -34,7 +43,6 @@ int32_t GetWindowLong(void *hwnd, int32_t index) { return 0; }
 int32_t GetWindowLongA(void *hwnd, int32_t index) { return 0; }
 int32_t GetWindowLongW(void *hwnd, int32_t index) { return 0; }
 int SetForegroundWindow(void *hwnd) { return 1; }
-int32_t SetClipboardViewer(int32_t hwnd) { return 0; }
 uint32_t GetSystemDpiForProcess(void *process) { return 96; }
 void *FindWindowExW(void *parent, void *after, const void *cls, const void *title) { return NULL; }
 int SetWindowPos(void *hwnd, void *after, int x, int y, int cx, int cy, uint32_t flags) { return 1; }
@@ -51,12 +59,28 @@ static unsigned long broadcast(int n, const char *path)
     return (unsigned long)(uintptr_t)b;
 }
 
+/* Posts a message to a window as Mono's PostMessage does. */
+static void post(Display *display, unsigned long to, long msg, long wparam, long lparam)
+{
+    XEvent e;
+    memset(&e, 0, sizeof e);
+    e.xclient.type = ClientMessage;
+    e.xclient.window = to;
+    e.xclient.message_type = XInternAtom(display, "_SWF_PostMessageAtom", False);
+    e.xclient.format = 32;
+    e.xclient.data.l[0] = (long)to;
+    e.xclient.data.l[1] = msg;
+    e.xclient.data.l[2] = wparam;
+    e.xclient.data.l[3] = lparam;
+    XSendEvent(display, to, False, NoEventMask, &e);
+    XFlush(display);
+}
+
 static void *notify(void *unused)
 {
     const char *fifo = getenv("WIN32STUB_NOTIFY");
     Display *display = XOpenDisplay(NULL);
     if (!fifo || !display) return NULL;
-    Atom atom = XInternAtom(display, "_SWF_PostMessageAtom", False);
     char line[512];
     for (int n = 0;; n++) {
         FILE *f = fopen(fifo, "r");
@@ -65,22 +89,51 @@ static void *notify(void *unused)
             line[strcspn(line, "\r\n")] = 0;
             int arrive = strncmp(line, "arrive ", 7) == 0;
             if ((!arrive && strncmp(line, "remove ", 7) != 0) || !window) continue;
-            XEvent e;
-            memset(&e, 0, sizeof e);
-            e.xclient.type = ClientMessage;
-            e.xclient.window = window;
-            e.xclient.message_type = atom;
-            e.xclient.format = 32;
-            e.xclient.data.l[0] = (long)window;
-            e.xclient.data.l[1] = WM_DEVICECHANGE;
-            e.xclient.data.l[2] = arrive ? DBT_DEVICEARRIVAL : DBT_DEVICEREMOVECOMPLETE;
-            e.xclient.data.l[3] = (long)broadcast(n++, line + 7);
-            XSendEvent(display, window, False, NoEventMask, &e);
-            XFlush(display);
+            post(display, window, WM_DEVICECHANGE, arrive ? DBT_DEVICEARRIVAL : DBT_DEVICEREMOVECOMPLETE,
+                (long)broadcast(n++, line + 7));
         }
         fclose(f);
     }
     return NULL;
+}
+
+/* The viewer's own display is shared with SetClipboardViewer under the lock, and waited on
+   outside it. */
+static void *clipboard(void *unused)
+{
+    struct pollfd fd = { ConnectionNumber(clipboard_display), POLLIN, 0 };
+    for (;;) {
+        pthread_mutex_lock(&clipboard_lock);
+        while (XPending(clipboard_display)) {
+            XEvent e;
+            XNextEvent(clipboard_display, &e);
+            if (e.type == DestroyNotify && e.xdestroywindow.window == viewer) viewer = 0;
+            else if (e.type == fixes_event + XFixesSelectionNotify && viewer) post(clipboard_display, viewer, WM_DRAWCLIPBOARD, 0, 0);
+        }
+        pthread_mutex_unlock(&clipboard_lock);
+        poll(&fd, 1, -1);
+    }
+    return NULL;
+}
+
+/* The window is the only viewer in the chain, so there is no next one to return. */
+int32_t SetClipboardViewer(int32_t hwnd)
+{
+    pthread_mutex_lock(&clipboard_lock);
+    if (!clipboard_display) clipboard_display = XOpenDisplay(NULL);
+    int error_base;
+    if (!clipboard_started && clipboard_display && XFixesQueryExtension(clipboard_display, &fixes_event, &error_base)) {
+        XFixesSelectSelectionInput(clipboard_display, DefaultRootWindow(clipboard_display), XInternAtom(clipboard_display, "CLIPBOARD", False),
+            XFixesSetSelectionOwnerNotifyMask | XFixesSelectionWindowDestroyNotifyMask | XFixesSelectionClientCloseNotifyMask);
+        clipboard_started = pthread_create(&clipboard_thread, NULL, clipboard, NULL) == 0;
+    }
+    if (clipboard_started) {
+        viewer = (uint32_t)hwnd;
+        XSelectInput(clipboard_display, viewer, StructureNotifyMask);
+        XFlush(clipboard_display);
+    }
+    pthread_mutex_unlock(&clipboard_lock);
+    return 0;
 }
 
 void *RegisterDeviceNotification(void *hwnd, void *filter, uint32_t flags)

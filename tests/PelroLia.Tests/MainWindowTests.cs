@@ -185,8 +185,10 @@ namespace PelroLia.Tests
             control.PerformClick();
         }
 
-        [Fact]
-        public void SerialIsSetOnceOnABlankUnit()
+        /// <summary>
+        /// Chooses the ENIP-2 model and its Ethernet link in the window.
+        /// </summary>
+        void SelectEnip2MOnEthernet()
         {
             var model = DeviceList.GetAll().OfType<Enip2M>().Single();
             _f.Find<ComboBox>("seriesComboBox").SelectedIndex = DeviceList.GetSeries().Keys.ToList().IndexOf(model.GroupName);
@@ -194,6 +196,12 @@ namespace PelroLia.Tests
             devices.SelectedIndex = devices.Items.IndexOf(model);
             var interfaces = _f.Find<ComboBox>("interfacesComboBox");
             interfaces.SelectedIndex = interfaces.Items.Cast<object>().Select(x => x.ToString()).ToList().IndexOf("Ethernet");
+        }
+
+        [Fact]
+        public void SerialIsSetOnceOnABlankUnit()
+        {
+            SelectEnip2MOnEthernet();
             // An emptied host takes the first unit that the refreshed list finds: the blank one.
             var host = _f.Find<ComboBox>("hostComboBox");
             host.Text = "";
@@ -219,6 +227,40 @@ namespace PelroLia.Tests
             Press("resetButton");
             Assert.True(MainWindowFixture.Pump(() => _f.Find<Button>("connectButton").Enabled, 10000));
             _f.Menu("simpleViewMenuItem").PerformClick();
+        }
+
+        [Fact]
+        public void KeyDialogsPasteFollowsTheClipboardAndStoresTheKey()
+        {
+            SelectEnip2MOnEthernet();
+            _f.Find<ComboBox>("hostComboBox").Text = "10.77.0.76";
+            const string key = "00112233445566778899AABBCCDDEEFF";
+            bool enabled = false, disabled = false;
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<EnterKeyForm>().FirstOrDefault();
+                if (dialog == null) return;
+                timer.Stop();
+                var paste = (Button)dialog.Controls.Find("pasteButton", true).Single();
+                // Copied while the dialog is open, as from another program.
+                Clipboard.SetText(key);
+                enabled = MainWindowFixture.Pump(() => paste.Enabled, 5000);
+                paste.PerformClick();
+                Clipboard.SetText(key.Substring(2));
+                disabled = MainWindowFixture.Pump(() => !paste.Enabled, 5000);
+                var ok = (Button)dialog.Controls.Find("okButton", true).Single();
+                if (ok.Enabled) ok.PerformClick(); else dialog.Close();
+            };
+            Clipboard.SetText("no key");
+            timer.Start();
+
+            Press("enterActivationKeyButton");
+
+            Assert.True(MainWindowFixture.Pump(() => !timer.Enabled && _f.Find<Button>("enterActivationKeyButton").Enabled, 10000));
+            Assert.True(enabled);
+            Assert.True(disabled);
+            Assert.Equal(key, _f.Device.State("blank")["key"]);
         }
 
         [Fact]
