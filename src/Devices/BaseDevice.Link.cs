@@ -147,6 +147,7 @@ namespace PelroLia.Devices
         protected void Fail(string text)
         {
             Status?.SetError(text);
+            Status?.ClearMessage();
             Operation?.Cancel();
         }
 

@@ -64,6 +64,7 @@ namespace PelroLia.Devices
             if (!File.Exists(filePath))
             {
                 Status?.SetError(Locale.BaseDevice.FileNotFound);
+                Status?.ClearMessage();
                 return false;
             }
 

@@ -130,6 +130,8 @@ namespace PelroLia.Tests
             Assert.False(device.Connect());
 
             Assert.Equal($"{Locale.BaseDevice.ComSendError} ({Locale.BaseDevice.TimeoutRequestException})", _status.Errors.Last());
+            // The connecting message does not stand beside the error.
+            Assert.Equal("", _status.Message);
             Assert.False(_operation.IsRunning());
         }
     }

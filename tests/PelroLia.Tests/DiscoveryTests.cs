@@ -124,6 +124,13 @@ namespace PelroLia.Tests
             Assert.All(views, x => Assert.Equal(Locale.MainForm.SuccessAllOperations, x.Message));
             foreach (var name in new[] { "d1", "d2" })
                 Assert.Equal(image[65 * 1024], File.ReadAllBytes(_standIn.FlashPath(name)).Skip(65 * 1024).Take(3000));
+
+            // A second run with the file gone shows its error, not the first run's success.
+            File.Delete(path);
+            Parallel.ForEach(views, view => view.Program(new Operation(), path));
+
+            Assert.All(views, x => Assert.Equal("", x.Message));
+            Assert.All(views, x => Assert.Equal(Locale.BaseDevice.FileNotFound, x.ErrorMessage));
         }
     }
 }
