@@ -61,7 +61,7 @@ namespace PelroLia
         /// appear.
         /// </summary>
         public string HexLineParserInvalidLength = "Неверная длина строки {0}";
-        public string HexLineParserInvalidStartSymbolFormat = "Строка начинается с символа &apos;{0}&apos; вместо &apos;:&apos;.";
+        public string HexLineParserInvalidStartSymbolFormat = "Строка начинается с символа '{0}' вместо ':'.";
         public string HexLineParserStringIsEmpty = "Пустая строка";
         public string InvalidAnswer = "некорректный ответ";
         public string InvalidIdConnection = "Не сопадает ID, подключение невозможно";

@@ -66,9 +66,7 @@ namespace PelroLia
             LocaleBase.Locale.BaseDevice.HexConverterInvalidAddressFormat = "Invalid address {0}, was expected {1}";
             LocaleBase.Locale.BaseDevice.HexLineParserCrcError = "CRC exception";
             LocaleBase.Locale.BaseDevice.HexLineParserInvalidLength = "Invalid line length {0}";
-            // The &apos; entities are stored literally here, not decoded, so the apostrophes show
-            // up in the message exactly as written.
-            LocaleBase.Locale.BaseDevice.HexLineParserInvalidStartSymbolFormat = "Line starts with symbol &apos;{0}&apos; instead of &apos;:&apos;.";
+            LocaleBase.Locale.BaseDevice.HexLineParserInvalidStartSymbolFormat = "Line starts with symbol '{0}' instead of ':'.";
             LocaleBase.Locale.BaseDevice.HexLineParserStringIsEmpty = "Empty line";
             // Lower-case fragments such as this one are joined into longer messages, so their case
             // is intended.

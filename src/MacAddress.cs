@@ -73,7 +73,7 @@ namespace PelroLia
         {
             if (obj == null)
             {
-                throw new ArgumentNullException("obj");
+                return false;
             }
 
             if (!(obj is MacAddress))

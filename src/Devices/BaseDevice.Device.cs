@@ -242,8 +242,8 @@ namespace PelroLia.Devices
                             // through a line. The rest of the line starts a new block at offset 6.
                             if (rxBufPointer >= 512)
                             {
-                                // This send does not set the length field at bytes 2-3, unlike the
-                                // partial-block sends. _txLen is 518 here.
+                                // ComTx(true) sets the length field at bytes 2-3 from _txLen, which
+                                // is 518 here, so the field reads 514, as in the partial-block sends.
                                 _txLen = (ushort) (6 + rxBufPointer);
                                 ComTx(true);
                                 sendPacket = true;

@@ -51,7 +51,7 @@ namespace PelroLia.HexFile
         {
             // The count byte must equal the total minus 5 (count, two address bytes, type,
             // checksum); e.g. 16 data bytes give 21 in total.
-            if (raw[0] != raw.Length - 5)
+            if (raw.Length == 0 || raw[0] != raw.Length - 5)
             {
                 throw new HexConverterException(Locale.BaseDevice.HexLineParserInvalidLength);
             }
@@ -65,11 +65,6 @@ namespace PelroLia.HexFile
         private void Check()
         {
             var bytes = hexFileLine.GetBytes();
-            var type = raw[3];
-
-            // Checksums of extended address records are not checked, so a corrupted one passes.
-            if (type == (byte)HexType.ExtendedSegmentAddress || type == (byte)HexType.ExtendedLinearAddress)
-                return;
 
             var hexCheckSum = raw[raw.Length - 1];
             // The checksum byte itself is excluded, and the computed value must equal it.

@@ -89,6 +89,31 @@ namespace PelroLia.Tests
             Assert.Equal(Locale.BaseDevice.FileNotFound, device.FirmwareVersion);
         }
 
+        /// <summary>
+        /// An Intel hex record: the body's hex digits and their checksum.
+        /// </summary>
+        static string HexRecord(string body)
+        {
+            var sum = Enumerable.Range(0, body.Length / 2).Sum(i => System.Convert.ToByte(body.Substring(i * 2, 2), 16));
+            return ":" + body + ((256 - sum % 256) % 256).ToString("X2");
+        }
+
+        [Fact]
+        public void HexFileWithACorruptAddressRecordIsRefused()
+        {
+            var device = new Enmi5();
+            var lines = new[] { HexRecord("09000000325122564553010203"), HexRecord("020000041D00"), HexRecord("0400100011223344"), ":00000001FF" };
+            var path = Path.Combine(_dir, "fw.hex");
+            File.WriteAllLines(path, lines);
+            Assert.True(device.CreateMemoryImage(path));
+
+            // The address record's checksum is off by one.
+            lines[1] = lines[1].Substring(0, lines[1].Length - 2) + "DE";
+            File.WriteAllLines(path, lines);
+            Assert.False(device.CreateMemoryImage(path));
+            Assert.Equal(Locale.BaseDevice.HexLineParserCrcError, device.FirmwareVersion);
+        }
+
         [Fact]
         public void ImageWithoutChecksumRecordIsAccepted()
         {

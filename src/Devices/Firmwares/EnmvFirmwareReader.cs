@@ -123,13 +123,14 @@ namespace PelroLia.Devices.Firmwares
             {
                 string temp;
                 // Each pass writes the next section to a new temporary file. The last empty file
-                // created at the end of the stream is not added to the list and is not deleted
+                // created at the end of the stream is not added to the list, so it is deleted
                 // here.
                 while (CreateTempImage(temp = GetTempMHXPath(), reader))
                 {
                     res.Add(temp);
                     if (takeFirst) break;
                 }
+                if (!res.Contains(temp)) File.Delete(temp);
             }
 
             return res;

@@ -204,7 +204,10 @@ namespace RenraZo.Usb
 
         public static void AddProductId(UInt16 id)
         {
-            EsProductIds.Add(id);
+            lock (_syncRoot)
+            {
+                EsProductIds.Add(id);
+            }
         }
 
         /// <summary>
@@ -338,7 +341,10 @@ namespace RenraZo.Usb
                 return false;
             }
             // A product id of 0 is never accepted, even if it was registered.
-            return vid == EsVendorId && pid != 0 && EsProductIds.Contains(pid);
+            lock (_syncRoot)
+            {
+                return vid == EsVendorId && pid != 0 && EsProductIds.Contains(pid);
+            }
         }
 
         private static void OnUpdated(UsbDeviceEventArgs e)
