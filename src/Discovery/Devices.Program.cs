@@ -112,9 +112,15 @@ namespace PelroLia.Discovery
             var maxDegreeOfParaleelism = Math.Max(ParallelProgramDevicesCountMin, Environment.ProcessorCount);
             var parallelOptions = new ParallelOptions {MaxDegreeOfParallelism = maxDegreeOfParaleelism};
             // Blocks the worker thread until every device finishes or skips, so OnEndApply runs
-            // only after all flashes end.
-            Parallel.ForEach(devs, parallelOptions, DoApply);
-            OnEndApply();
+            // only after all flashes end, and also when one of them throws.
+            try
+            {
+                Parallel.ForEach(devs, parallelOptions, DoApply);
+            }
+            finally
+            {
+                OnEndApply();
+            }
         }
 
         private void OnStartApply()

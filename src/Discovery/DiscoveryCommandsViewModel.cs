@@ -29,7 +29,7 @@ namespace PelroLia.Discovery
 
         /// <summary>
         /// The task state arrives as object, so a wrong type is rejected here. If a scan throws,
-        /// UpdateEnabled stays false and EndDiscovery is not called.
+        /// Update is still enabled again and EndDiscovery still called.
         /// </summary>
         protected virtual void DoUpdate(object manager)
         {
@@ -37,12 +37,16 @@ namespace PelroLia.Discovery
                 throw new ArgumentException(nameof(manager));
             }
             mgr.BeginDiscovery();
-            mgr.DiscoveryUsb();
-            mgr.DiscoveryEth();
-            // Update is enabled again before EndDiscovery, so it is already on when the end of
-            // discovery is reported.
-            UpdateEnabled = true;
-            mgr.EndDiscovery();
+            try {
+                mgr.DiscoveryUsb();
+                mgr.DiscoveryEth();
+            }
+            finally {
+                // Update is enabled again before EndDiscovery, so it is already on when the end
+                // of discovery is reported.
+                UpdateEnabled = true;
+                mgr.EndDiscovery();
+            }
         }
 
         public abstract void Apply(DiscoveryManager manager);

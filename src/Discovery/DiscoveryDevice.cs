@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
+using System.Net.Sockets;
 
 namespace PelroLia.Discovery
 {
@@ -111,10 +112,11 @@ namespace PelroLia.Discovery
             var ni = Interface?.NetworkInterface;
 
             // A device using DHCP, or one with no known adapter, never counts as a different
-            // subnet. Otherwise it must share a subnet with one of the adapter's unicast
+            // subnet. Otherwise it must share a subnet with one of the adapter's IPv4 unicast
             // addresses.
             var subnetIsFine = EthDevice.DhcpEnabled || ((ni?.GetIPProperties().UnicastAddresses.Any(
-                x => IsSameSubnet(EthDevice.IPAddress, IPAddress.Any, x.Address, x.IPv4Mask))) ?? true);
+                x => x.Address.AddressFamily == AddressFamily.InterNetwork
+                    && IsSameSubnet(EthDevice.IPAddress, IPAddress.Any, x.Address, x.IPv4Mask))) ?? true);
 
             IsDifferentSubnet = !subnetIsFine;
         }

@@ -624,10 +624,13 @@ namespace PelroLia.Discovery
         private void EndApplyNetworkSettings(object sender, DiscoveryDeviceSuccessEventArgs e)
         {
             ((DiscoveryManager)sender).NetworkSettingsApplied -= EndApplyNetworkSettings;
-            // On failure the device gets its saved settings back; on success the pushed values
-            // stay.
+            // On failure the device gets its saved settings back, and the row shows them; on
+            // success the pushed values stay.
             if (!e.Success)
+            {
                 RestoreEthDevice();
+                Refresh();
+            }
             SetEnabled(EventType.EndApplyNetworkSettings);
         }
 
@@ -678,17 +681,23 @@ namespace PelroLia.Discovery
                 };
                 device.SetInterface(usbInterface);
             }
-            device.Password = Password;
-            operation.Start();
-            device.Auto(path, State.Current.SkipVerify);
+            try
+            {
+                device.Password = Password;
+                operation.Start();
+                device.Auto(path, State.Current.SkipVerify);
 
-            // After flashing, waits for the USB device to come back before the interface is
-            // released and the operation ended.
-            Bootloader.WaitUsbDeviceRearrival(device);
-            device.SetInterface(null);
-            operation.OnEnd();
-            operation.Cancel();
-            SetEnabled(EventType.None);
+                // After flashing, waits for the USB device to come back before the interface is
+                // released and the operation ended.
+                Bootloader.WaitUsbDeviceRearrival(device);
+            }
+            finally
+            {
+                device.SetInterface(null);
+                operation.OnEnd();
+                operation.Cancel();
+                SetEnabled(EventType.None);
+            }
         }
 
         private void SetEnabled(EventType type)

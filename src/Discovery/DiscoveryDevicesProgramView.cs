@@ -57,15 +57,18 @@ namespace PelroLia.Discovery
                         break;
                     }
                 // Controls after the removed one shift up by one row, then the last row style is
-                // dropped so there is one style per control.
+                // dropped so there is one style per control. Done on the control's thread, as
+                // adding is.
                 case ListChangedType.ItemDeleted: {
-                        var oldControl = Controls[e.NewIndex];
-                        Controls.Remove(oldControl);
-                        for (var i = e.NewIndex; i < Controls.Count; i++) {
-                            SetRow(Controls[i], i);
-                        }
+                        Invoke(this, () => {
+                            var oldControl = Controls[e.NewIndex];
+                            Controls.Remove(oldControl);
+                            for (var i = e.NewIndex; i < Controls.Count; i++) {
+                                SetRow(Controls[i], i);
+                            }
 
-                        RowStyles.RemoveAt(Controls.Count);
+                            RowStyles.RemoveAt(Controls.Count);
+                        }, false);
                         break;
                     }
                 // Only the row positions of the two controls are swapped; their order in Controls
@@ -85,7 +88,7 @@ namespace PelroLia.Discovery
                     }
             }
 
-            base.ResumeLayout();
+            ResumeLayout();
             Invalidate();
         }
 
@@ -96,7 +99,8 @@ namespace PelroLia.Discovery
         private void UpdateItems()
         {
             SuspendLayout();
-            foreach (var e in Controls) {
+            // A copy is enumerated, since each Dispose removes the control from Controls.
+            foreach (var e in new ArrayList(Controls)) {
                 if (e is IDisposable dis) {
                     base.Invoke(new Action(dis.Dispose));
                 }

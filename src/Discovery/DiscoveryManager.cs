@@ -181,41 +181,46 @@ namespace PelroLia.Discovery
 
         private void UpdateInterface(DiscoveryInterface iface, bool cached)
         {
-            _updating++;
+            Interlocked.Increment(ref _updating);
             DiscoveryDevice[] discoveries = null;
-            if (iface != _usb)//eth
+            try
             {
-                // Update ethernet interface
-                NetworkInterface networkInterface = iface.NetworkInterface;
-                // Devices sort by their position in DeviceList's name order, then by serial
-                // number. A name that is not listed gets index -1 and goes first.
-                var devs = (cached ? Network.GetCachedOrDiscover(networkInterface, 50, 3) :
-                    Network.Discover(networkInterface, 50, 3)).Select(x => GetDiscoveryDevice(iface, x)).Where(x => x != null)
-                    .OrderBy(x => DeviceList.GetSortedNames().IndexOf(x.Device.FullName))
-                    .ThenBy(x => x.EthDevice.SerialNumber);
-                discoveries = devs.ToArray();
-                iface.Update(discoveries);
-            }
-            else// USB interface
-            {
-                if (cached)
+                if (iface != _usb)//eth
                 {
-                    // The cached pass reads the detector's current list; a non-cached pass only
-                    // starts a rescan, and the results come back through the event.
-                    var devs = RenraZo.Usb.UsbDeviceDetector.Devices.Select(GetDiscoveryDevice).Where(x => x != null)
+                    // Update ethernet interface
+                    NetworkInterface networkInterface = iface.NetworkInterface;
+                    // Devices sort by their position in DeviceList's name order, then by serial
+                    // number. A name that is not listed gets index -1 and goes first.
+                    var devs = (cached ? Network.GetCachedOrDiscover(networkInterface, 50, 3) :
+                        Network.Discover(networkInterface, 50, 3)).Select(x => GetDiscoveryDevice(iface, x)).Where(x => x != null)
                         .OrderBy(x => DeviceList.GetSortedNames().IndexOf(x.Device.FullName))
-                        .ThenBy(x => x.UsbDevice.SerialNumber);
+                        .ThenBy(x => x.EthDevice.SerialNumber);
                     discoveries = devs.ToArray();
                     iface.Update(discoveries);
                 }
-                else
+                else// USB interface
                 {
-                    RenraZo.Usb.UsbDeviceDetector.UpdateDevices();
+                    if (cached)
+                    {
+                        // The cached pass reads the detector's current list; a non-cached pass only
+                        // starts a rescan, and the results come back through the event.
+                        var devs = RenraZo.Usb.UsbDeviceDetector.Devices.Select(GetDiscoveryDevice).Where(x => x != null)
+                            .OrderBy(x => DeviceList.GetSortedNames().IndexOf(x.Device.FullName))
+                            .ThenBy(x => x.UsbDevice.SerialNumber);
+                        discoveries = devs.ToArray();
+                        iface.Update(discoveries);
+                    }
+                    else
+                    {
+                        RenraZo.Usb.UsbDeviceDetector.UpdateDevices();
+                    }
                 }
             }
-            // Not in a finally: if discovery throws, the counter stays raised and ApplyFilter
-            // never raises Updated again.
-            _updating--;
+            finally
+            {
+                // Lowered even when discovery throws, so ApplyFilter raises Updated again.
+                Interlocked.Decrement(ref _updating);
+            }
         }
 
         private DiscoveryDevice GetDiscoveryDevice(DiscoveryInterface iface, NetworkDevice info)
@@ -256,17 +261,20 @@ namespace PelroLia.Discovery
         private DiscoveryDevice GetDiscoveryDevice(UsbDeviceInfo info, BaseDevice dev, DiscoveryInterface iface)
         {
             // A cached entry is reused only for the same device model and the same USB path, so
-            // the same hardware on another port becomes a new entry.
-            var disc = _cache[iface].FirstOrDefault(x => x.Device == dev && x.UsbDevice != null && x.UsbDevice.Path?.Equals(info.Path) == true);
-            if (disc == null)
+            // the same hardware on another port becomes a new entry. The lists are shared with
+            // the network settings thread; the entry's Update runs outside the lock.
+            DiscoveryDevice disc;
+            lock (_cache)
             {
-                disc = new DiscoveryDevice(info, dev);
-                _cache[iface].Add(disc);
+                disc = _cache[iface].FirstOrDefault(x => x.Device == dev && x.UsbDevice != null && x.UsbDevice.Path?.Equals(info.Path) == true);
+                if (disc == null)
+                {
+                    disc = new DiscoveryDevice(info, dev);
+                    _cache[iface].Add(disc);
+                    return disc;
+                }
             }
-            else
-            {
-                disc.Update(info);
-            }
+            disc.Update(info);
             return disc;
         }
 
@@ -274,18 +282,20 @@ namespace PelroLia.Discovery
         {
             // Match needs both IP and MAC; after an IP change the device shows up as a new entry
             // and the old one stays in the cache.
-            var disc = _cache[iface].FirstOrDefault(x => x.Device == dev && x.EthDevice != null
+            DiscoveryDevice disc;
+            lock (_cache)
+            {
+                disc = _cache[iface].FirstOrDefault(x => x.Device == dev && x.EthDevice != null
                                                     && x.EthDevice.IPAddress.Equals(info.IPAddress)
                                                     && x.EthDevice.MacAddress.Equals(info.MacAddress));
-            if (disc == null)
-            {
-                disc = new DiscoveryDevice(info, dev, iface);
-                _cache[iface].Add(disc);
+                if (disc == null)
+                {
+                    disc = new DiscoveryDevice(info, dev, iface);
+                    _cache[iface].Add(disc);
+                    return disc;
+                }
             }
-            else
-            {
-                disc.Update(info);
-            }
+            disc.Update(info);
             return disc;
         }
 
@@ -346,7 +356,7 @@ namespace PelroLia.Discovery
 
         private void DoApplyNetworkSettings(DiscoveryDevice device, string password)
         {
-            _updating++;
+            Interlocked.Increment(ref _updating);
             NetworkInterface networkInterface = device.Interface.NetworkInterface;
             MacAddress mac = device.EthDevice.MacAddress;
             var displayName = device.Device.FullName;
@@ -391,7 +401,7 @@ namespace PelroLia.Discovery
 
                 OnNetworkSettingsApplied(device, success);
                 OnUpdated();
-                _updating--;
+                Interlocked.Decrement(ref _updating);
             }
         }
 

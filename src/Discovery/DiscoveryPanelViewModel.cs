@@ -360,7 +360,10 @@ namespace PelroLia.Discovery
             // The selection is remembered before the list is cleared, so GetSaved can restore it
             // once DiscoveryUpdated rebuilds the interfaces.
             _savedSelectedItem = _selectedItem;
-            Interfaces.Clear();
+            // While the program refuses updates, DiscoveryUpdated keeps the old list, so it is
+            // not cleared either.
+            if (_program.UpdateEnabled)
+                Interfaces.Clear();
             base.Update(manager);
         }
 
@@ -385,12 +388,12 @@ namespace PelroLia.Discovery
         /// </summary>
         public override void Apply(DiscoveryManager manager)
         {
-            // Apply goes to _selectedItem directly and not through CurrentView. In Discovery mode
-            // with nothing selected, _selectedItem is null.
+            // Apply goes to the selected item and not through CurrentView. In Discovery mode with
+            // nothing selected, that is the null view model, which does nothing.
             switch (_currentMode)
             {
                 case PanelViewMode.Discovery:
-                    _selectedItem.Apply(manager);
+                    SelectedItem.Apply(manager);
                     return;
                 case PanelViewMode.Program:
                     _program.Apply(manager);

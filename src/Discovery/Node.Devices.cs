@@ -91,7 +91,10 @@ namespace PelroLia.Discovery
                 {
                     // Repaints the checkbox area with the tree background so the selection
                     // highlight starts after the checkbox.
-                    g.FillRectangle(new SolidBrush(treeView.BackColor), new Rectangle(_bounds.X, _bounds.Y, _checkSize.Width + 3 + 3, _bounds.Height));
+                    using (var brush = new SolidBrush(treeView.BackColor))
+                    {
+                        g.FillRectangle(brush, new Rectangle(_bounds.X, _bounds.Y, _checkSize.Width + 3 + 3, _bounds.Height));
+                    }
                 }
                 CheckBoxRenderer.DrawCheckBox(g, _checkPosition, checkState);
                 // The rest of the row begins 3 px right of the checkbox.

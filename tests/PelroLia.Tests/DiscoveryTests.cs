@@ -68,6 +68,19 @@ namespace PelroLia.Tests
             Assert.Single(Adapter.Devices);
         }
 
+        [Fact]
+        public void DeviceOnAnotherSubnetIsMarked()
+        {
+            var found = Device(6001);
+            Assert.False(found.IsDifferentSubnet);
+
+            // The adapter also has an IPv6 link-local address, whose IPv4 mask is empty.
+            var moved = found.EthDevice;
+            var other = new DiscoveryDevice(new Interfaces.NetworkDevice { Id = moved.Id, SerialNumber = moved.SerialNumber, MacAddress = moved.MacAddress,
+                IPAddress = IPAddress.Parse("10.78.0.61"), SubnetMask = moved.SubnetMask, Gateway = moved.Gateway }, found.Device, Adapter);
+            Assert.True(other.IsDifferentSubnet);
+        }
+
         bool Apply(DiscoveryDevice device, string password)
         {
             var done = new ManualResetEventSlim();
@@ -94,6 +107,29 @@ namespace PelroLia.Tests
             Assert.False(Apply(other, "wrong"));
             Assert.Equal(Locale.Discovery.WrongPasswordMessage, _status.Errors.Last());
             Assert.Equal("10.77.0.61", _standIn.State("d1")["ip"]);
+        }
+
+        [Fact]
+        public void RefusedSettingsGoBackInTheDevicesRow()
+        {
+            var view = new DiscoveryDeviceViewModel(Device(6001), new DirectInvoke());
+            view.IPAddress = IPAddress.Parse("10.77.0.79");
+            // The password dialog of Apply is answered with a wrong password.
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = System.Windows.Forms.Application.OpenForms.OfType<PelroLia.Forms.PasswordForm>().FirstOrDefault();
+                if (dialog == null) return;
+                timer.Stop();
+                dialog.Password = "wrong";
+                ((System.Windows.Forms.Button)dialog.Controls.Find("okButton", true).Single()).PerformClick();
+            };
+            timer.Start();
+
+            view.Apply(_manager);
+
+            Assert.True(SpinWait.SpinUntil(() => view.IPAddress.ToString() == "10.77.0.61", 20000));
+            Assert.Equal(Locale.Discovery.WrongPasswordMessage, _status.Errors.Last());
         }
 
         [Fact]
