@@ -11,6 +11,7 @@ namespace PelroLia
 	public class EnterKeyForm : Form
 	{
 		private const int WM_DRAWCLIPBOARD = 0x0308;
+		private const int WM_CHANGECBCHAIN = 0x030D;
 
 		/// <summary>
 		/// Separator between a parameter name and its value: zero or more characters that are
@@ -29,6 +30,7 @@ namespace PelroLia
 		private string _keyTool;
 		private bool _checkSerial;
 		private BaseDevice _device;
+		private System.IntPtr _nextViewer;
 
 		private System.ComponentModel.IContainer components;
 		private TableLayoutPanel tableLayoutPanel1;
@@ -98,8 +100,9 @@ namespace PelroLia
 			SetAttentionVisible(false);
 
 			// Joining the clipboard viewer chain makes WM_DRAWCLIPBOARD arrive on each clipboard
-			// change. The call after it sets the initial Paste state.
-			SetClipboardViewer((int)Handle);
+			// change; the next viewer in the chain is kept to pass the messages on. The call after
+			// it sets the initial Paste state.
+			_nextViewer = (System.IntPtr)SetClipboardViewer((int)Handle);
 			UpdateClipboard();
 		}
 
@@ -396,13 +399,32 @@ namespace PelroLia
 		[DllImport("User32.dll")]
 		protected static extern int SetClipboardViewer(int hWndNewViewer);
 
+		[DllImport("User32.dll")]
+		protected static extern bool ChangeClipboardChain(System.IntPtr hWndRemove, System.IntPtr hWndNewNext);
+
 		protected override void WndProc(ref Message m)
 		{
 			base.WndProc(ref m);
 			if (m.Msg == WM_DRAWCLIPBOARD) // WM_DRAWCLIPBOARD
 			{
 				UpdateClipboard();
+				ControlExtensions.SendMessage(_nextViewer, (uint)m.Msg, m.WParam, m.LParam);
 			}
+			else if (m.Msg == WM_CHANGECBCHAIN)
+			{
+				// The viewer leaving the chain is skipped; any other change goes down the chain.
+				if (m.WParam == _nextViewer)
+					_nextViewer = m.LParam;
+				else
+					ControlExtensions.SendMessage(_nextViewer, (uint)m.Msg, m.WParam, m.LParam);
+			}
+		}
+
+		protected override void OnHandleDestroyed(System.EventArgs e)
+		{
+			// Leaves the clipboard viewer chain, so it keeps no handle of a closed dialog.
+			ChangeClipboardChain(Handle, _nextViewer);
+			base.OnHandleDestroyed(e);
 		}
 
 		private void UpdateClipboard()

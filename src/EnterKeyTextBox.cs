@@ -46,6 +46,9 @@ namespace PelroLia
             var isSerial = !string.IsNullOrWhiteSpace(SerialReg);
 
             var text = Text;
+            // The colouring moves the selection, so the caret and selection are put back after it.
+            var selectionStart = SelectionStart;
+            var selectionLength = SelectionLength;
 
             // Everything is first reset to KeyColor; later passes paint over it, so a later pass
             // wins where matches overlap.
@@ -96,6 +99,7 @@ namespace PelroLia
                     }
                 }
             }
+            Select(selectionStart, selectionLength);
         }
 
         /// <summary>

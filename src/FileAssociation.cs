@@ -34,9 +34,10 @@ namespace PelroLia
             using (FileStream CreateRegistryBatchStream = File.Create(REG))
             using (StreamWriter fileWriter = new StreamWriter(CreateRegistryBatchStream, Encoding.Default))
             {
-                // Major version above 5 is Vista and later, where both 64- and 32-bit registry
-                // views are cleared. The older branch sets the console code page so a non-ASCII
-                // application path is written correctly, and adds an icon.
+                // The console code page is set first so a non-ASCII application path is written
+                // correctly. Major version above 5 is Vista and later, where both 64- and 32-bit
+                // registry views are cleared. Both then add an icon.
+                fileWriter.WriteLine(String.Format(@"chcp {0}", Encoding.Default.WindowsCodePage));
                 if (Environment.OSVersion.Version.Major > 5)
                 {
                     // For windows 64 bits.
@@ -45,15 +46,14 @@ namespace PelroLia
                 }
                 else
                 {
-                    fileWriter.WriteLine(String.Format(@"chcp {0}", Encoding.Default.WindowsCodePage));
                     fileWriter.WriteLine(@"reg delete HKCR\MHXFile\ /f");
-                    fileWriter.WriteLine(@"reg add HKCR\MHXFile\DefaultIcon /ve /f /d """ + applicationLocation + @""",0");
                 }
+                fileWriter.WriteLine(@"reg add HKCR\MHXFile\DefaultIcon /ve /f /d """ + applicationLocation + @""",0");
 
                 fileWriter.WriteLine(@"assoc .mhx=MHXFile");
                 // In a batch file %% stands for a literal %, so the stored command receives "%1",
                 // the opened file path.
-                fileWriter.WriteLine(@"ftype MHXFile=" + applicationLocation + @" ""%%1%%""");
+                fileWriter.WriteLine(@"ftype MHXFile=" + applicationLocation + @" ""%%1""");
             }
 
             RunAndDeleteRegistry();
@@ -74,6 +74,7 @@ namespace PelroLia
                 {
                     return false;
                 }
+                key.Dispose();
 
                 // Both the extension key and the open command must exist. The command must contain
                 // this executable's path for the app to count as associated.
@@ -86,6 +87,7 @@ namespace PelroLia
                 // Is this app associated with extension?
                 var applicationLocation =  Assembly.GetExecutingAssembly().Location;
                 var str = (string) key.GetValue(null);
+                key.Dispose();
                 if (str == null || str.IndexOf(applicationLocation) < 0)
                 {
                     return false;

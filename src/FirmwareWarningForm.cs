@@ -109,7 +109,7 @@ namespace PelroLia
 
             var lines = File.ReadAllLines(warningPath);
             var isEng = false;
-            var fileMacro = new Regex(@"\*(?<fileName>.*)\*");
+            var fileMacro = new Regex(@"\*(?<fileName>.*?)\*");
             var ruText = new StringBuilder();
             var engText = new StringBuilder();
             for (int i = 0; i < lines.Length; i++)
@@ -124,7 +124,8 @@ namespace PelroLia
                 // Each line is wrapped in an RTF group and ends with \line, since RTF ignores
                 // plain line breaks.
                 line = $"{{{line}}}\\line";
-                if (fileMacro.IsMatch(line))
+                // Each marked name on the line becomes its own link, from left to right.
+                while (fileMacro.IsMatch(line))
                 {
                     var match = fileMacro.Match(line);
                     var text = match.Groups["fileName"].Value.Trim('\\');
@@ -140,7 +141,7 @@ namespace PelroLia
                     // Backslashes are doubled because a single backslash starts an RTF control
                     // word.
                     link = Regex.Replace(link, "TEXT", text.Replace("\\", "\\\\"));
-                    line = fileMacro.Replace(line, link);
+                    line = fileMacro.Replace(line, link, 1);
                 }
 
                 if (!isEng)
@@ -220,6 +221,7 @@ namespace PelroLia
 
             process.StartInfo = psi;
             process.Start();
+            process.Dispose();
         }
     }
 }

@@ -104,12 +104,11 @@ namespace PelroLia.Forms
                 }
 
                 case ListChangedType.ItemAdded:
-                    // The node is appended, so tree order matches the list only when items are
-                    // added at the end.
+                    // The node goes to the item's index, so tree order matches the list.
                     var addedNode = factory?.CreateNode(items[e.NewIndex]) ?? DataTreeNodeFactory.Default.CreateNode(items[e.NewIndex]);
                     Invoke(treeView, () =>
                     {
-                        nodes.Add(addedNode);
+                        nodes.Insert(e.NewIndex, addedNode);
                     }, true);
                     break;
 
@@ -127,14 +126,17 @@ namespace PelroLia.Forms
 
                 case ListChangedType.ItemMoved:
                 {
-                    var node = nodes[e.NewIndex];
                     var mNode = nodes[e.OldIndex];
 
-                    var selected = treeView.SelectedNode;
+                    var selected = treeView?.SelectedNode;
 
-                    // Swaps the two nodes, then restores the previous selection.
-                    nodes[e.OldIndex] = node;
-                    nodes[e.NewIndex] = mNode;
+                    // Moves the node as the list moved the item, shifting the nodes between, then
+                    // restores the previous selection.
+                    Invoke(treeView, () =>
+                    {
+                        nodes.RemoveAt(e.OldIndex);
+                        nodes.Insert(e.NewIndex, mNode);
+                    }, false);
 
                     treeView?.Select(selected);
                 }

@@ -407,6 +407,16 @@ namespace PelroLia.Forms
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            // A list that outlives the tree no longer rebuilds it.
+            if (disposing && _dataSource is IBindingList bindingList)
+            {
+                bindingList.ListChanged -= UpdateNodes;
+            }
+            base.Dispose(disposing);
+        }
+
         private void UpdateNodes(object sender, ListChangedEventArgs e)
         {
             // Incremental update driven by the binding list's change event.

@@ -150,8 +150,9 @@ public class FirmwareSelector : UserControl
             firmware.Equals(LocaleBase.Locale.Default.NullMeterItem))
             return;
 
+        // Only the download entry of a device without a server goes back to the first entry.
         bool isDownloadFirmwareItem = firmware.IsDownloadFirmwareItem();
-        if (string.IsNullOrEmpty(_device?.FirmwareServerName))
+        if (isDownloadFirmwareItem && string.IsNullOrEmpty(_device?.FirmwareServerName))
         {
             firmwareComboBox.SelectedIndex = 0;
             return;

@@ -61,10 +61,13 @@ namespace PelroLia.Forms
                 // GDI+ DrawRectangle covers width+1 by height+1 pixels, so both sizes are reduced
                 // to keep the border inside the filled area.
                 imageRectangle = new Rectangle(imageRectangle.X, imageRectangle.Y, imageRectangle.Width - 1, imageRectangle.Height - 1);
-                g.DrawRectangle(SystemPens.Highlight, imageRectangle.X, imageRectangle.Y, imageRectangle.Width - 1, imageRectangle.Height - 1);
+                g.DrawRectangle(SystemPens.Highlight, imageRectangle.X, imageRectangle.Y, imageRectangle.Width, imageRectangle.Height);
             }
 
             g.DrawImage(image, imageX, imageY);
+            // The disabled copy is made for this paint only.
+            if (!e.Item.Enabled)
+                image.Dispose();
         }
     }
 }

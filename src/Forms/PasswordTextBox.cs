@@ -49,7 +49,7 @@ namespace PelroLia.Forms
 
         protected override Padding DefaultMargin { get { return new Padding(3, 0, 3, 0); } }
         protected override Size DefaultMinimumSize { get { return new Size(278, 23); } }
-        [DefaultValue(32767)]
+        [DefaultValue(32)]
         public int MaxLength {
             get {
                 return textBox.MaxLength;

@@ -6,7 +6,8 @@
  * stand-in when a USB device restarts) and posts WM_DEVICECHANGE to that window through the X
  * server, as Mono's PostMessage does (a ClientMessage of type _SWF_PostMessageAtom).
  * SetClipboardViewer likewise posts WM_DRAWCLIPBOARD to its window whenever the X CLIPBOARD
- * selection changes hands (the XFixes extension tells), until the window is destroyed.
+ * selection changes hands (the XFixes extension tells), until the window is destroyed or leaves
+ * the chain (ChangeClipboardChain).
  */
 #include <X11/Xlib.h>
 #include <X11/extensions/Xfixes.h>
@@ -134,6 +135,14 @@ int32_t SetClipboardViewer(int32_t hwnd)
     }
     pthread_mutex_unlock(&clipboard_lock);
     return 0;
+}
+
+int ChangeClipboardChain(void *hwnd, void *next)
+{
+    pthread_mutex_lock(&clipboard_lock);
+    if (viewer == (uint32_t)(uintptr_t)hwnd) viewer = 0;
+    pthread_mutex_unlock(&clipboard_lock);
+    return 1;
 }
 
 void *RegisterDeviceNotification(void *hwnd, void *filter, uint32_t flags)

@@ -20,6 +20,18 @@ namespace SolvoZa.Forms
         [DefaultValue(true)]
         public Boolean DrawFocusRectangle { get; set; } = true;
 
+        private PaintEventHandler paint;
+
+        /// <summary>
+        /// Kept here as well, since the flat path raises Paint itself: the base event's key is
+        /// private to Control.
+        /// </summary>
+        public new event PaintEventHandler Paint
+        {
+            add { base.Paint += value; paint += value; }
+            remove { base.Paint -= value; paint -= value; }
+        }
+
         public FlatButton()
         {
             this.SetStyle(ControlStyles.UserPaint, true);
@@ -100,10 +112,8 @@ namespace SolvoZa.Forms
                 case ContentAlignment.TopCenter:
                 case ContentAlignment.MiddleCenter:
                 case ContentAlignment.BottomCenter:
-                    // The centre position subtracts the total padding but does not add
-                    // Padding.Left back, so centred images sit offset to the left when the padding
-                    // is uneven.
-                    x = (Size.Width - Padding.Horizontal - Image.Width) / 2;
+                    // Centred in the space between the left and right padding.
+                    x = Padding.Left + (Size.Width - Padding.Horizontal - Image.Width) / 2;
                     break;
 
                 case ContentAlignment.TopRight:
@@ -124,7 +134,7 @@ namespace SolvoZa.Forms
                 case ContentAlignment.MiddleLeft:
                 case ContentAlignment.MiddleCenter:
                 case ContentAlignment.MiddleRight:
-                    y = (Size.Height - Padding.Vertical - Image.Height) / 2;
+                    y = Padding.Top + (Size.Height - Padding.Vertical - Image.Height) / 2;
                     break;
 
                 case ContentAlignment.BottomLeft:
@@ -272,7 +282,7 @@ namespace SolvoZa.Forms
                                 this.Enabled ? this.ForeColor : ControlPaint.LightLight(this.ForeColor), format);
                 // The Paint event is raised here by hand, because base.OnPaint, which would raise
                 // it, is skipped in the flat path.
-                this.RaisePaintEvent(this, e);
+                paint?.Invoke(this, e);
             }
             else
             {

@@ -27,6 +27,10 @@ namespace SolvoZa.Forms
                     // margin and calls the base method.
                     this.Margin = _previousMargin;
                 }
+                else
+                {
+                    base.OnMarginChanged(e);
+                }
             }
             _previousMargin = this.Margin;
         }
