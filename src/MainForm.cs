@@ -396,9 +396,9 @@ namespace PelroLia
 		private void OpenMhx()
 		{
 			// An incoming file is accepted only in the simple or extended view, or when firmware
-			// can be updated and the bootloader is neither waiting nor cancelling; otherwise the
-			// request is dropped and the window is not brought forward.
-			if (!((_mainVM.SimpleView || _mainVM.ExtendedView) || (_firmwares.CanUpdate && !BootloaderStatus.Wait && !BootloaderStatus.Cancel)))
+			// can be updated, and only while the bootloader is neither waiting nor cancelling;
+			// otherwise the request is dropped and the window is not brought forward.
+			if (!((_mainVM.SimpleView || _mainVM.ExtendedView || _firmwares.CanUpdate) && !BootloaderStatus.Wait && !BootloaderStatus.Cancel))
 			{
 				return;
 			}

@@ -100,9 +100,8 @@ namespace PelroLia.ViewModels
             }
 
             // The version text is still built after a failed image load, so it may show stale or
-            // empty device data. Failed marks it for red display.
-            if (!_dev.CreateMemoryImage(FullPath))
-                Failed = true;
+            // empty device data. Failed marks it for red display, and is cleared once it loads.
+            Failed = !_dev.CreateMemoryImage(FullPath);
             VersionText = _dev.FullName + " - " + _dev.FirmwareVersion;
         }
         #endregion //Methods

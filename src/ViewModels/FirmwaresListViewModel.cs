@@ -464,12 +464,12 @@ namespace PelroLia.ViewModels
 
                 // If a local file already matches the server and the selected file is in the
                 // default directory, the newer local file is offered instead of downloading. When
-                // the answer is No, that file is opened.
+                // the answer is Yes, that file is opened.
                 if (!max && defDir)
                 {
                     _availiableVersion = maxver;
                     var sel = (bool)Invoke(new BoolDelgate(SelectMaxVersionFirmwareQuestion));
-                    if(!sel)
+                    if(sel)
                         OpenMeter(verPath);
                     return;
                 }

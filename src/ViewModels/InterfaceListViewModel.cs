@@ -40,13 +40,14 @@ namespace PelroLia.ViewModels
         {
             _status = status;
             _operation = operation;
+            UsbInterface.Status = status;
             DisplayName = LocaleBase.Locale.MainForm.Interface;
         }
 
         protected override void InitItems()
         {
             // Runs from the base constructor before the fields above are assigned, so _status is
-            // still null here.
+            // still null here; the constructor hands it to the USB view model afterwards.
             UsbInterface = new UsbInterfaceViewModel(_status, InvokeSynchronizer);
             EthInterface = new EthInterfaceViewModel(InvokeSynchronizer);
             ComInterface = new ComInterfaceViewModel(InvokeSynchronizer);

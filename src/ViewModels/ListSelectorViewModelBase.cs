@@ -130,9 +130,10 @@ namespace PelroLia.ViewModels
         public int Count => Items.Count;
 
         /// <summary>
-        /// Starts signalled so the first update runs at once; it serialises overlapping updates.
+        /// Starts signalled so the first update runs at once; it serialises overlapping updates,
+        /// since a wait that passes resets it at once.
         /// </summary>
-        private readonly ManualResetEvent _updateHandler = new ManualResetEvent(true);
+        private readonly AutoResetEvent _updateHandler = new AutoResetEvent(true);
 
         public ListSelectorViewModelBase(ISynchronizeInvoke sync) : base(sync)
         {
@@ -195,19 +196,24 @@ namespace PelroLia.ViewModels
             _updateHandler.Reset();
             IsEnabled = false;
 
-            if (CheckUpdate())
+            try
             {
-                Items.Clear();
-                FillItems();
+                if (CheckUpdate())
+                {
+                    Items.Clear();
+                    FillItems();
 
-                CheckVisible();
-                OnItemsUpdated();
+                    CheckVisible();
+                    OnItemsUpdated();
+                }
             }
-
-            // Set back to enabled even when CheckUpdate skipped the refresh; an exception in
-            // FillItems leaves the handle unset and blocks every later update.
-            IsEnabled = true;
-            _updateHandler.Set();
+            finally
+            {
+                // Set back to enabled even when CheckUpdate skipped the refresh or FillItems
+                // threw, so later updates are not blocked.
+                IsEnabled = true;
+                _updateHandler.Set();
+            }
             OnEndUpdate();
         }
 

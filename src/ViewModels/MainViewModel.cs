@@ -282,12 +282,14 @@ namespace PelroLia.ViewModels
             var result = true;
             if (System.IO.File.Exists(warningFile))
             {
-                var frm = new FirmwareWarningForm();
-                frm.SetText(dir, warningFile, State.Current.Lang == Language.Ru);
-                frm.DisableWarning = device.DisableCheckFirmwareWarning;
-                result = frm.ShowDialog() == DialogResult.OK;
-                // The "disable warning" choice is stored only when the user confirms.
-                if (result) device.DisableCheckFirmwareWarning = frm.DisableWarning;
+                using (var frm = new FirmwareWarningForm())
+                {
+                    frm.SetText(dir, warningFile, State.Current.Lang == Language.Ru);
+                    frm.DisableWarning = device.DisableCheckFirmwareWarning;
+                    result = frm.ShowDialog() == DialogResult.OK;
+                    // The "disable warning" choice is stored only when the user confirms.
+                    if (result) device.DisableCheckFirmwareWarning = frm.DisableWarning;
+                }
             }
             return result;
         }

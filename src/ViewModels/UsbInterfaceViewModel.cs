@@ -19,10 +19,11 @@ namespace PelroLia.ViewModels
         private Mutex _usbMutex;
         private bool _blockUsb;
         private BaseDevice _device;
-        private IStatus _status;
         #endregion
 
         #region Properties
+        public IStatus Status { get; set; }
+
         public BaseDevice Device
         {
             get => _device;
@@ -61,7 +62,7 @@ namespace PelroLia.ViewModels
             // Device changes are reported through a static event, so the list refreshes without
             // being polled.
             UsbDeviceDetector.DevicesUpdated += DevicesUpdated;
-            _status = status;
+            Status = status;
         }
 
         #region Methods
@@ -133,7 +134,7 @@ namespace PelroLia.ViewModels
                 // field is already null.
                 ReleaseUsb(false);
                 BlockUsb = false;
-                _status.SetError(Locale.MainForm.UsbDeviceBlocked);
+                Status.SetError(Locale.MainForm.UsbDeviceBlocked);
             }
         }
 

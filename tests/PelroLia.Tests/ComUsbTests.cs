@@ -84,6 +84,20 @@ namespace PelroLia.Tests
         }
 
         [Fact]
+        public void BlockUsbTakenByAnotherProgramIsReported()
+        {
+            var interfaces = new InterfaceListViewModel(_status, _operation, new DirectInvoke()) { Device = new Enmv1W(), IsVisible = true };
+            // Another program holds the USB reservation.
+            using (new System.Threading.Mutex(true, "ESGLOBALUSBMUTEX"))
+            {
+                interfaces.UsbInterface.BlockUsb = true;
+            }
+
+            Assert.False(interfaces.UsbInterface.BlockUsb);
+            Assert.Equal(Locale.MainForm.UsbDeviceBlocked, _status.Errors.Single());
+        }
+
+        [Fact]
         public void ComPortListHoldsTheStandInsPorts()
         {
             var ports = new PortSelectorViewModel(new DirectInvoke());

@@ -111,6 +111,43 @@ namespace PelroLia.Tests
         }
 
         [Fact]
+        public void UpdateTakesTheNewerLocalFileWhenTheUserSaysYes()
+        {
+            State.Current.CheckFirmwareBeforeAuto = true;
+            try
+            {
+                var device = new Enip2M();
+                device.Firmwares.Add(Local(device, 0x01000000, "older.mhx"));
+                // The same version as the server's.
+                var newer = Local(device, 0x01020000, "same.mhx");
+                device.Firmwares.Add(newer);
+                var list = List(device);
+                BootInterfaceBase.Eth.Host = "10.77.0.81";
+                device.SetInterface(BootInterfaceBase.Eth);
+                _operation.Start();
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    var question = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(x => x.GetType().Name == "MessageBoxForm");
+                    if (question == null) return;
+                    timer.Stop();
+                    question.Controls.OfType<System.Windows.Forms.Button>().Single(x => x.Text.Replace("&", "") == "Yes").PerformClick();
+                };
+                timer.Start();
+
+                Bootloader.Auto(device, list);
+
+                Assert.False(timer.Enabled);
+                Assert.Equal(newer, list.FirmwarePath);
+                Assert.Equal(Locale.MainForm.SuccessAllOperations, _status.Messages.Last());
+            }
+            finally
+            {
+                State.Current.CheckFirmwareBeforeAuto = false;
+            }
+        }
+
+        [Fact]
         public void UpdateFetchesTheNewerFirmwareFirstWhenAsked()
         {
             State.Current.CheckFirmwareBeforeAuto = true;

@@ -236,6 +236,7 @@ namespace PelroLia.Tests
             _f.Find<ComboBox>("hostComboBox").Text = "10.77.0.76";
             const string key = "00112233445566778899AABBCCDDEEFF";
             bool enabled = false, disabled = false;
+            var selected = -1;
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
             {
@@ -247,6 +248,8 @@ namespace PelroLia.Tests
                 Clipboard.SetText(key);
                 enabled = MainWindowFixture.Pump(() => paste.Enabled, 5000);
                 paste.PerformClick();
+                // The coloured key is not left selected, where the next key would replace it.
+                selected = ((RichTextBox)dialog.Controls.Find("keyTextBox", true).Single()).SelectionLength;
                 Clipboard.SetText(key.Substring(2));
                 disabled = MainWindowFixture.Pump(() => !paste.Enabled, 5000);
                 var ok = (Button)dialog.Controls.Find("okButton", true).Single();
@@ -259,6 +262,7 @@ namespace PelroLia.Tests
 
             Assert.True(MainWindowFixture.Pump(() => !timer.Enabled && _f.Find<Button>("enterActivationKeyButton").Enabled, 10000));
             Assert.True(enabled);
+            Assert.Equal(0, selected);
             Assert.True(disabled);
             Assert.Equal(key, _f.Device.State("blank")["key"]);
         }
@@ -287,6 +291,29 @@ namespace PelroLia.Tests
             Press("autoButton");
 
             Assert.Equal("For revision B boards only.\nRead notes.pdf first.\n", shown);
+        }
+
+        [Fact]
+        public void FileHandedOverDuringAnOperationIsDropped()
+        {
+            var model = DeviceList.GetAll().OfType<FDD>().Single();
+            var path = Mhx.Write(Path.Combine(Mhx.TempDir(), "fdd.mhx"), model.ID, 0x01000000, new System.Collections.Generic.Dictionary<uint, byte[]>(), 512, 64);
+            SelectEnip2MOnEthernet();
+            // Nothing answers there, so connecting takes its time.
+            _f.Find<ComboBox>("hostComboBox").Text = "10.77.0.99";
+            _f.Menu("extendedViewMenuItem").PerformClick();
+            Press("connectButton");
+
+            Assert.True(BootloaderStatus.Wait);
+            Assert.True(PipeWorker.Send(path));
+            MainWindowFixture.Pump(() => false, 500);
+            var during = _f.Find<ComboBox>("devicesComboBox").SelectedItem;
+            Assert.True(MainWindowFixture.Pump(() => !BootloaderStatus.Wait, 20000));
+            Assert.NotSame(model, during);
+
+            Assert.True(PipeWorker.Send(path));
+            Assert.True(MainWindowFixture.Pump(() => _f.Find<ComboBox>("devicesComboBox").SelectedItem == model, 5000));
+            _f.Menu("simpleViewMenuItem").PerformClick();
         }
 
         [Fact]
