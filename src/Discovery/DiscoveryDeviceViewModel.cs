@@ -305,7 +305,9 @@ namespace PelroLia.Discovery
                 if (_isDifferentSubnet != value)
                 {
                     _isDifferentSubnet = value;
-                    OnPropertyChanged(nameof(IsDifferentSubnet));
+                    // Raised on the UI thread: a rescan after applying settings runs on a worker
+                    // thread, and the warning panel this shows must be made on the UI thread.
+                    OnPropertyChanged(nameof(IsDifferentSubnet), false);
                 }
             }
         }

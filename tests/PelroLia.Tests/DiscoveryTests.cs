@@ -69,16 +69,27 @@ namespace PelroLia.Tests
         }
 
         [Fact]
-        public void DeviceOnAnotherSubnetIsMarked()
+        public void DeviceOnAnotherSubnetIsMarkedOnTheWindowsThread()
         {
             var found = Device(6001);
             Assert.False(found.IsDifferentSubnet);
+            using (var window = new System.Windows.Forms.Form())
+            {
+                _ = window.Handle;
+                var view = new DiscoveryDeviceViewModel(found, window);
+                Thread raisedOn = null;
+                view.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(view.IsDifferentSubnet)) raisedOn = Thread.CurrentThread; };
 
-            // The adapter also has an IPv6 link-local address, whose IPv4 mask is empty.
-            var moved = found.EthDevice;
-            var other = new DiscoveryDevice(new Interfaces.NetworkDevice { Id = moved.Id, SerialNumber = moved.SerialNumber, MacAddress = moved.MacAddress,
-                IPAddress = IPAddress.Parse("10.78.0.61"), SubnetMask = moved.SubnetMask, Gateway = moved.Gateway }, found.Device, Adapter);
-            Assert.True(other.IsDifferentSubnet);
+                // As the rescan after applying settings does, on its own thread. The adapter also
+                // has an IPv6 link-local address, whose IPv4 mask is empty.
+                var moved = found.EthDevice;
+                new Thread(() => found.Update(new Interfaces.NetworkDevice { Id = moved.Id, SerialNumber = moved.SerialNumber, MacAddress = moved.MacAddress,
+                    IPAddress = IPAddress.Parse("10.78.0.61"), SubnetMask = moved.SubnetMask, Gateway = moved.Gateway })).Start();
+
+                Assert.True(MainWindowFixture.Pump(() => raisedOn != null, 5000));
+                Assert.True(found.IsDifferentSubnet);
+                Assert.Same(Thread.CurrentThread, raisedOn);
+            }
         }
 
         bool Apply(DiscoveryDevice device, string password)
