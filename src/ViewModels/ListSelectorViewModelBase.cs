@@ -191,9 +191,9 @@ namespace PelroLia.ViewModels
         public virtual void Update()
         {
             OnStartUpdate();
-            // Blocks until a running update finishes, then claims the handle for this one.
+            // Blocks until a running update finishes; passing the wait claims the handle for this
+            // one.
             _updateHandler.WaitOne();
-            _updateHandler.Reset();
             IsEnabled = false;
 
             try
